@@ -1,0 +1,5 @@
+namespace SteelAssaultCs.Engine {
+	class Marker {
+		public bool active = true;
+	}
+}
