@@ -10,6 +10,8 @@ namespace SteelAssaultCs
 
 		public const int VIEW_WIDTH = 320;
 		public const int VIEW_HEIGHT = 240;
+		public const int BUFFER_WIDTH = VIEW_WIDTH;
+		public const int BUFFER_HEIGHT = VIEW_HEIGHT;
 		/// <summary>
 		/// The float casts avoid integer division: 320 / 240 would give 1, while this gives about
 		/// 1.333.

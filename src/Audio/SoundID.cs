@@ -111,6 +111,8 @@ namespace SteelAssaultCs.Audio
         Altitude8000,
         Altitude6000,
         Altitude4000,
-        Altitude2000
+        Altitude2000,
+        PlayerNormalWhip,
+        PlayerSubweaponWhip
     }
 }

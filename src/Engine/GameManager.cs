@@ -8,7 +8,6 @@ using SteelAssaultCs.Engine.Objects;
 using SteelAssaultCs.Engine.Objects.Effects;
 using SteelAssaultCs.Engine.Systems;
 using SteelAssaultCs.Graphics;
-using SteelAssaultCs.Util;
 using SteelAssaultCs.Geometry;
 using static SteelAssaultCs.Engine.SaveFile;
 using static SteelAssaultCs.Engine.SaveFile.DifficultyMode;

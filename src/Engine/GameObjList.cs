@@ -5,7 +5,7 @@ using SteelAssaultCs.Engine.Objects;
 
 namespace SteelAssaultCs.Engine
 {
-  class GameObjList : IEnumerable, IEnumerator
+  class GameObjList : IEnumerable<GameObject>, IEnumerator
   {
 
     private readonly List<GameObject> backing = new List<GameObject>();
@@ -30,9 +30,14 @@ namespace SteelAssaultCs.Engine
     /// <summary>
     /// foreach uses the backing list's enumerator, not this class's MoveNext/Current.
     /// </summary>
-    public IEnumerator GetEnumerator()
+    public IEnumerator<GameObject> GetEnumerator()
     {
       return this.backing.GetEnumerator();
+    }
+
+    IEnumerator IEnumerable.GetEnumerator()
+    {
+      return this.GetEnumerator();
     }
 
     private int position = 0;

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using SteelAssaultCs.Geometry;
 using SteelAssaultCs.Graphics;
 using SteelAssaultCs.Graphics.DrawCalls;
-using SteelAssaultCs.Device;
-using SteelAssaultCs.Helpers;
 
 using SteelAssaultCs.Engine.Objects;
 using SteelAssaultCs.Engine.Objects.Background;
@@ -13,7 +11,7 @@ using SteelAssaultCs.Engine.Objects.Common;
 using SteelAssaultCs.Engine.Objects.Effects;
 using SteelAssaultCs.Engine.Objects.Enemies;
 using SteelAssaultCs.Engine.Objects.Events;
-using SteelAssaultCs.Engine.Objects.Markers;
+using SteelAssaultCs.Engine.Markers;
 using SteelAssaultCs.Engine.Objects.Metro;
 using SteelAssaultCs.Engine.Objects.Platforms;
 using SteelAssaultCs.Engine.Objects.Spawners;
@@ -177,6 +175,18 @@ namespace SteelAssaultCs.Engine {
 			{ "albenixLogoManager", typeof(AlbenixLogoManager) },
 			{ "demoEndSlateManager", typeof(DemoEndSlateManager) },
 			{ "difficultySelectManager", typeof(DifficultySelectManager) },
+			{ "redBird", typeof(RedBird) },
+			{ "proton3D", typeof(Proton3D) },
+			{ "bfMiniSkybridge", typeof(BFMiniSkybridge) },
+			{ "boss3ReactorCore", typeof(Boss3ReactorCore) },
+			{ "convergenceElevator", typeof(ConvergenceElevator) },
+			{ "convergenceElevatorDoor", typeof(ConvergenceElevatorDoor) },
+			{ "glassElevatorCloud", typeof(GlassElevatorCloud) },
+			{ "bkSkydiving", typeof(Objects.Bosses.BalthazarKline.BKSkydiving) },
+			{ "bkSplitBullet", typeof(Objects.Bosses.BalthazarKline.BKSplitBullet) },
+			{ "assemblyBotPart", typeof(Objects.Enemies.AssemblyLine.AssemblyBotPart) },
+			{ "constructorBot", typeof(Objects.Enemies.AssemblyLine.ConstructorBot) },
+			{ "mechaAgni2", typeof(Objects.Minibosses.MechaAgni2.MechaAgni2) },
 		};
 	}
 }

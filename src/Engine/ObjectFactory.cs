@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using SteelAssaultCs.Device;
 using SteelAssaultCs.Geometry;
 
 using SteelAssaultCs.Engine.Markers;

@@ -3,7 +3,6 @@ using System.IO;
 
 using TinyJSON;
 
-using SteelAssaultCs.Fmod;
 
 namespace SteelAssaultCs.Engine {
 	/// <summary>

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using SteelAssaultCs.Device;
 
 using SteelAssaultCs.Geometry;
 

@@ -52,7 +52,7 @@ namespace SteelAssaultCs.Engine.Systems {
 								// Repeat from index 1 by amount paired with -3
 								if (animCmp.animRepeatCtr == 0) {
 									// If we've reached our goal...
-									animCmp.animIndex += 1;
+									animCmp.animIndex += 2;
 									break;
 								}
 

@@ -7,7 +7,7 @@ namespace SteelAssaultCs.Graphics.DrawCalls
         public Rectangle rect = new Rectangle(0, 0, 0, 0);
         public RgbColor color = new RgbColor();
         public bool filled = false;
-        public GfxBlendMode blendMode = GfxBlendMode.NORMAL;
+        public GfxBlendMode blendMode = GfxBlendMode.ALPHA;
 
         public RectangleDrawCall()
         { }

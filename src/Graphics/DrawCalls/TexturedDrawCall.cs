@@ -24,7 +24,7 @@ namespace SteelAssaultCs.Graphics.DrawCalls
         public bool flipY = false;
         public Position origin = null;
         public double rotation = 0;
-        public GfxBlendMode blendMode = GfxBlendMode.NORMAL;
+        public GfxBlendMode blendMode = GfxBlendMode.ALPHA;
 
         public int width
         {

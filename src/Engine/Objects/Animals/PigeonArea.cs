@@ -1,5 +1,6 @@
 using SteelAssaultCs.UserData.LevelDataModel;
 using SteelAssaultCs.Utility;
+using SteelAssaultCs.Geometry;
 using System;
 
 namespace SteelAssaultCs.Engine.Objects.Animals

@@ -8,7 +8,7 @@ using SteelAssaultCs.Graphics;
 using SteelAssaultCs.Engine.Markers;
 using SteelAssaultCs.Engine.Components;
 using SteelAssaultCs.Engine.RenderNodes;
-using SteelAssaultCs.Engine.Objects.Enemies.AssemblyLine.CommonPainBehaviors;
+using SteelAssaultCs.Engine.Objects.Enemies.CommonPainBehaviors;
 using SteelAssaultCs.Engine.Objects.Effects;
 
 namespace SteelAssaultCs.Engine.Objects.Enemies.AssemblyLine

@@ -1,0 +1,12 @@
+namespace SteelAssaultCs.Engine.Components
+{
+    class Health
+    {
+        public int amt;
+
+        public Health(int amt)
+        {
+            this.amt = amt;
+        }
+    }
+}

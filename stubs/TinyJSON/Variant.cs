@@ -1,0 +1,110 @@
+// A small stand-in for the TinyJSON library, written from the game's calls: the parsed-value
+// types (Variant and its Proxy kinds), their casts and Make<T>(). Not the library itself.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
+
+namespace TinyJSON {
+    public abstract class Variant {
+        protected static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
+
+        public virtual Variant this[string key] {
+            get => throw new InvalidCastException("not an object");
+            set => throw new InvalidCastException("not an object");
+        }
+        public virtual Variant this[int index] => throw new InvalidCastException("not an array");
+
+        protected virtual double AsDouble() => throw new InvalidCastException(GetType().Name + " is not a number");
+        protected virtual bool AsBool() => throw new InvalidCastException(GetType().Name + " is not a boolean");
+        protected virtual string AsString() => throw new InvalidCastException(GetType().Name + " is not a string");
+
+        public static explicit operator double(Variant v) => v.AsDouble();
+        public static explicit operator float(Variant v) => (float)v.AsDouble();
+        public static explicit operator int(Variant v) => Convert.ToInt32(v.AsDouble());
+        public static explicit operator bool(Variant v) => v.AsBool();
+        public static explicit operator string(Variant v) => v?.AsString();
+
+        /// <summary>Builds a new T from this value (public fields and settable properties by name).</summary>
+        public T Make<T>() => (T)Decode(this, typeof(T));
+
+        static object Decode(Variant v, Type t) {
+            if (v == null) return t.IsValueType ? Activator.CreateInstance(t) : null;
+            if (t == typeof(object) || typeof(Variant).IsAssignableFrom(t)) return v;
+            if (t == typeof(string)) return (string)v;
+            if (t == typeof(bool)) return (bool)v;
+            if (t.IsEnum) return v is ProxyString s ? Enum.Parse(t, s.value, true) : Enum.ToObject(t, (long)(double)v);
+            if (t.IsPrimitive || t == typeof(decimal)) return Convert.ChangeType((double)v, t, Inv);
+            if (v is ProxyArray arr) {
+                Type elem = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
+                IList list = t.IsArray ? Array.CreateInstance(elem, arr.Count) : (IList)Activator.CreateInstance(t);
+                for (int i = 0; i < arr.Count; i++) {
+                    if (t.IsArray) list[i] = Decode(arr[i], elem); else list.Add(Decode(arr[i], elem));
+                }
+                return list;
+            }
+            if (v is ProxyObject obj) {
+                if (typeof(IDictionary).IsAssignableFrom(t)) {
+                    var dict = (IDictionary)Activator.CreateInstance(t);
+                    Type valType = t.GetGenericArguments()[1];
+                    foreach (var kv in obj) dict[kv.Key] = Decode(kv.Value, valType);
+                    return dict;
+                }
+                object result = Activator.CreateInstance(t, true);
+                foreach (var kv in obj) {
+                    const BindingFlags flags = BindingFlags.Public | BindingFlags.Instance;
+                    FieldInfo field = t.GetField(kv.Key, flags);
+                    PropertyInfo prop = t.GetProperty(kv.Key, flags);
+                    if (field != null && !field.IsInitOnly) field.SetValue(result, Decode(kv.Value, field.FieldType));
+                    else if (prop != null && prop.CanWrite) prop.SetValue(result, Decode(kv.Value, prop.PropertyType));
+                }
+                return result;
+            }
+            throw new InvalidCastException("cannot make " + t.Name + " from " + v.GetType().Name);
+        }
+    }
+
+    public sealed class ProxyNumber : Variant {
+        internal readonly double value;
+        public ProxyNumber(double value) { this.value = value; }
+        protected override double AsDouble() => value;
+        protected override string AsString() => value.ToString("R", Inv);
+    }
+
+    public sealed class ProxyBoolean : Variant {
+        internal readonly bool value;
+        public ProxyBoolean(bool value) { this.value = value; }
+        protected override bool AsBool() => value;
+        protected override string AsString() => value ? "true" : "false";
+    }
+
+    public sealed class ProxyString : Variant {
+        internal readonly string value;
+        public ProxyString(string value) { this.value = value; }
+        protected override string AsString() => value;
+        protected override double AsDouble() => double.Parse(value, NumberStyles.Float, Inv);
+        protected override bool AsBool() => bool.Parse(value);
+    }
+
+    public sealed class ProxyArray : Variant, IEnumerable<Variant> {
+        internal readonly List<Variant> list = new List<Variant>();
+        public int Count => list.Count;
+        public override Variant this[int index] => list[index];
+        public IEnumerator<Variant> GetEnumerator() => list.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => list.GetEnumerator();
+    }
+
+    public sealed class ProxyObject : Variant, IEnumerable<KeyValuePair<string, Variant>> {
+        internal readonly Dictionary<string, Variant> dict = new Dictionary<string, Variant>();
+        public override Variant this[string key] {
+            get => dict[key];
+            set => dict[key] = value;
+        }
+        public Dictionary<string, Variant>.KeyCollection Keys => dict.Keys;
+        public int Count => dict.Count;
+        public bool TryGetValue(string key, out Variant value) => dict.TryGetValue(key, out value);
+        public IEnumerator<KeyValuePair<string, Variant>> GetEnumerator() => dict.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => dict.GetEnumerator();
+    }
+}
