@@ -16,7 +16,7 @@ namespace SteelAssaultCs.Engine {
 		public readonly List<RenderNode> nodes = new List<RenderNode>();
 
 		public RenderPipeline(params RenderNode[] nodes) {
-			foreach (RenderNode n in nodes) {
+			foreach (RenderNode n in nodes ?? new RenderNode[0]) {
 				this.Add(n);
 			}
 		}

@@ -124,6 +124,7 @@ namespace SteelAssaultCs.Engine {
 		/// </summary>
 		public void IncrementDifficulty() {
 			Array diffModeArray = Enum.GetValues(typeof(DifficultyMode));
+			Array.Sort(diffModeArray); // GetValues orders by unsigned value, which puts the negative modes last
 
 			for (int iDM = 0; iDM < diffModeArray.Length; ++iDM) {
 				if (this.difficulty == (DifficultyMode) diffModeArray.GetValue(iDM)) {

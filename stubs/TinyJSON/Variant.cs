@@ -21,7 +21,6 @@ namespace TinyJSON {
         protected virtual string AsString() => throw new InvalidCastException(GetType().Name + " is not a string");
 
         public static explicit operator double(Variant v) => v.AsDouble();
-        public static explicit operator float(Variant v) => (float)v.AsDouble();
         public static explicit operator int(Variant v) => Convert.ToInt32(v.AsDouble());
         public static explicit operator bool(Variant v) => v.AsBool();
         public static explicit operator string(Variant v) => v?.AsString();
@@ -31,37 +30,20 @@ namespace TinyJSON {
 
         static object Decode(Variant v, Type t) {
             if (v == null) return t.IsValueType ? Activator.CreateInstance(t) : null;
-            if (t == typeof(object) || typeof(Variant).IsAssignableFrom(t)) return v;
             if (t == typeof(string)) return (string)v;
             if (t == typeof(bool)) return (bool)v;
             if (t.IsEnum) return v is ProxyString s ? Enum.Parse(t, s.value, true) : Enum.ToObject(t, (long)(double)v);
-            if (t.IsPrimitive || t == typeof(decimal)) return Convert.ChangeType((double)v, t, Inv);
-            if (v is ProxyArray arr) {
-                Type elem = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
-                IList list = t.IsArray ? Array.CreateInstance(elem, arr.Count) : (IList)Activator.CreateInstance(t);
-                for (int i = 0; i < arr.Count; i++) {
-                    if (t.IsArray) list[i] = Decode(arr[i], elem); else list.Add(Decode(arr[i], elem));
-                }
-                return list;
+            if (t.IsPrimitive) return Convert.ChangeType((double)v, t, Inv);
+            if (!(v is ProxyObject obj)) throw new InvalidCastException("cannot make " + t.Name + " from " + v.GetType().Name);
+            object result = Activator.CreateInstance(t, true);
+            foreach (var kv in obj) {
+                const BindingFlags flags = BindingFlags.Public | BindingFlags.Instance;
+                FieldInfo field = t.GetField(kv.Key, flags);
+                PropertyInfo prop = t.GetProperty(kv.Key, flags);
+                if (field != null && !field.IsInitOnly) field.SetValue(result, Decode(kv.Value, field.FieldType));
+                else if (prop != null && prop.CanWrite) prop.SetValue(result, Decode(kv.Value, prop.PropertyType));
             }
-            if (v is ProxyObject obj) {
-                if (typeof(IDictionary).IsAssignableFrom(t)) {
-                    var dict = (IDictionary)Activator.CreateInstance(t);
-                    Type valType = t.GetGenericArguments()[1];
-                    foreach (var kv in obj) dict[kv.Key] = Decode(kv.Value, valType);
-                    return dict;
-                }
-                object result = Activator.CreateInstance(t, true);
-                foreach (var kv in obj) {
-                    const BindingFlags flags = BindingFlags.Public | BindingFlags.Instance;
-                    FieldInfo field = t.GetField(kv.Key, flags);
-                    PropertyInfo prop = t.GetProperty(kv.Key, flags);
-                    if (field != null && !field.IsInitOnly) field.SetValue(result, Decode(kv.Value, field.FieldType));
-                    else if (prop != null && prop.CanWrite) prop.SetValue(result, Decode(kv.Value, prop.PropertyType));
-                }
-                return result;
-            }
-            throw new InvalidCastException("cannot make " + t.Name + " from " + v.GetType().Name);
+            return result;
         }
     }
 
@@ -84,12 +66,10 @@ namespace TinyJSON {
         public ProxyString(string value) { this.value = value; }
         protected override string AsString() => value;
         protected override double AsDouble() => double.Parse(value, NumberStyles.Float, Inv);
-        protected override bool AsBool() => bool.Parse(value);
     }
 
     public sealed class ProxyArray : Variant, IEnumerable<Variant> {
         internal readonly List<Variant> list = new List<Variant>();
-        public int Count => list.Count;
         public override Variant this[int index] => list[index];
         public IEnumerator<Variant> GetEnumerator() => list.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => list.GetEnumerator();
@@ -101,8 +81,6 @@ namespace TinyJSON {
             get => dict[key];
             set => dict[key] = value;
         }
-        public Dictionary<string, Variant>.KeyCollection Keys => dict.Keys;
-        public int Count => dict.Count;
         public bool TryGetValue(string key, out Variant value) => dict.TryGetValue(key, out value);
         public IEnumerator<KeyValuePair<string, Variant>> GetEnumerator() => dict.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => dict.GetEnumerator();

@@ -94,6 +94,9 @@ namespace SteelAssaultCs.Tests
                 try
                 {
                     Scene.Load(4000, "player 900 150", "waterEffect 0 170 width=4000", "mastodonRiverHazard 1000 100");
+                    // The hazard starts nothing while the camera is still near the river's start.
+                    GameManager.Camera.target.x = 740;
+                    GameManager.Camera.snapToTarget();
                     TestLevel.Step(10);
                     MastodonRiverHazard.mainBranch = ObjectFactory.Create<InvisibleMarker>(1010, 100);
                     Scene.StepUntil(() => Scene.One<MRBase>() != null, 5, "the mastodon appearing");
@@ -151,6 +154,7 @@ namespace SteelAssaultCs.Tests
                 Assert.Equal(16, laser.x);
                 Scene.StepUntil(() => boss.anim.curr() == "idle", 40, "the return to idle");
                 Scene.StepUntil(() => Scene.One<MA2Laser>() == null, 40, "the laser ending");
+                TestLevel.Step();
                 Assert.Equal(Direction.LEFT, boss.dir);
             });
         }

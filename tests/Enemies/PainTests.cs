@@ -6,6 +6,7 @@ using SteelAssaultCs.Engine.Objects;
 using SteelAssaultCs.Engine.Objects.Effects;
 using SteelAssaultCs.Engine.Objects.Enemies.CommonPainBehaviors;
 using SteelAssaultCs.Engine.Objects.Projectiles;
+using SteelAssaultCs.Engine.Systems;
 using SteelAssaultCs.Geometry;
 using Xunit;
 
@@ -77,6 +78,49 @@ namespace SteelAssaultCs.Tests
                 Assert.IsType<SimpleDeath>(g.get<IsDying>().behavior);
                 Assert.False(g.has<IsHurt>());
                 Arena.StepUntil(() => !ObjectFactory.Objs.Contains(g), SimpleDeath.MAX_TIME + 2, "the deletion");
+            });
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void PlayerProjectiles_HurtEnemiesWithTheirDamageTypeAndAreGone(bool electric)
+        {
+            TestGame.Run(() =>
+            {
+                Arena.Load(40, Arena.FLOOR);
+                DamageType? hurtBy = null;
+                var g = Grunt.Make(10, new CanBeHurt { onHurtEnter = (o, t) => hurtBy = t });
+                TestLevel.Step();
+                Projectile shot = electric
+                    ? ObjectFactory.Create<Engine.Objects.Subweapons.ElectricityBall>(60, 176)
+                    : ObjectFactory.Create<CHMinigunBullet>(60, 176);
+                shot.vel.magnitude = 4;
+                Arena.StepUntil(() => hurtBy != null, 20, "the hit");
+                Assert.Equal(electric ? DamageType.ELECTRIC : DamageType.MINIGUN, hurtBy);
+                Assert.Equal(10 - DamageSystem.DEFAULT_DAMAGES[hurtBy.Value], g.get<Health>().amt);
+                TestLevel.Step();
+                Assert.DoesNotContain(shot, ObjectFactory.Objs);
+            });
+        }
+
+        [Fact]
+        public void PunchedPistolSoldier_DiesItsSoldierDeathAndIsGone()
+        {
+            TestGame.Run(() =>
+            {
+                Arena.Load(100, Arena.FLOOR);
+                var s = (Engine.Objects.Enemies.PistolSoldier)ObjectFactory.Create("pistolSoldier", 125, 170,
+                    new System.Collections.Generic.Dictionary<string, string>(), true);
+                TestLevel.Step(3);
+                Arena.Punch();
+                Arena.StepUntil(() => s.has<IsDying>(), 10, "the killing hit");
+                Assert.IsType<Engine.Objects.Enemies.RunningSoldier.RunningSoldierDeath>(s.get<IsDying>().behavior);
+                TestLevel.Step(2);
+                Assert.Equal("death", s.anim.curr());
+                Assert.True(s.vel.hspeed > 0);              // thrown away from the player
+                Arena.StepUntil(() => !ObjectFactory.Objs.Contains(s),
+                    Engine.Objects.Enemies.RunningSoldier.RunningSoldierDeath.DEATH_TIME + 2, "the deletion");
             });
         }
 

@@ -30,17 +30,17 @@ namespace SteelAssaultCs.Tests {
         }
 
         [Theory]
-        [InlineData(STEAM_FESTIVAL, PLAY_NYC_BUILD)]
-        [InlineData(PUBLISHER, VERY_EASY)]
-        [InlineData(NORMAL, HARD)]
-        [InlineData(HARD, VERY_EASY)]
-        [InlineData(ARCADE, VERY_EASY)]
-        public void IncrementDifficultyStepsAndSaves(SaveFile.DifficultyMode from, SaveFile.DifficultyMode to) {
+        [InlineData((int)STEAM_FESTIVAL, (int)PLAY_NYC_BUILD)]
+        [InlineData((int)PUBLISHER, (int)VERY_EASY)]
+        [InlineData((int)NORMAL, (int)HARD)]
+        [InlineData((int)HARD, (int)VERY_EASY)]
+        [InlineData((int)ARCADE, (int)VERY_EASY)]
+        public void IncrementDifficultyStepsAndSaves(int from, int to) {
             TestGame.Run(() => {
-                var slot = new SaveFile("slot2") { difficulty = from };
+                var slot = new SaveFile("slot2") { difficulty = (SaveFile.DifficultyMode)from };
                 slot.IncrementDifficulty();
-                Assert.Equal(to, slot.difficulty);
-                Assert.Equal(to, SaveFile.ReadSaveFile(PathOf("slot2")).difficulty);
+                Assert.Equal(to, (int)slot.difficulty);
+                Assert.Equal(to, (int)SaveFile.ReadSaveFile(PathOf("slot2")).difficulty);
                 slot.DeleteFile();
             });
         }

@@ -40,7 +40,7 @@ namespace SteelAssaultCs.Tests
 
         class Shaded : GameObject
         {
-            [Component] public GameShader shader;
+            [Component] public GameShader shader = null;
             [Component] public Renderable renderable = new Renderable();
         }
 
@@ -308,7 +308,7 @@ namespace SteelAssaultCs.Tests
             TestGame.Run(() =>
             {
                 LoadRoom();
-                var player = ObjectFactory.Create("player", 150, 150);
+                ObjectFactory.Create("player", 150, 150);
                 TestLevel.Step();
                 var withDir = ObjectFactory.Create<Deleted>(40, 180);
                 withDir.add(Direction.LEFT);
@@ -325,7 +325,7 @@ namespace SteelAssaultCs.Tests
                 double angle = ObjectUtil.GetCenter(turret).angleTo(ObjectUtil.GetPlayerCtr());
                 Assert.Equal(angle - 180, spr.rotation, 6);
 
-                player.x = 10;
+                withDir.x = 600;
                 TestLevel.Step();
                 Assert.Equal(Direction.LEFT, withDir.get<Direction>());
             });

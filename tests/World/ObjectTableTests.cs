@@ -18,6 +18,7 @@ namespace SteelAssaultCs.Tests
             TestGame.Run(() =>
             {
                 Scene.Load(640, "player 40 150");
+                TestLevel.Step();
                 var log = new StringWriter();
                 var listener = new TextWriterTraceListener(log);
                 Trace.Listeners.Add(listener);

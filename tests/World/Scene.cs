@@ -22,10 +22,15 @@ namespace SteelAssaultCs.Tests
                 string attrs = string.Join(",", parts.Skip(3).Select(a => a.Split('=')).Select(kv => $"\"{kv[0]}\": \"{kv[1]}\""));
                 return $"{{ \"type\": \"{parts[0]}\", \"x\": {parts[1]}, \"y\": {parts[2]}, \"attributes\": {{ {attrs} }} }}";
             }));
-            return TestLevel.Load($@"{{ ""width"": {width}, ""height"": 240,
+            Level level = TestLevel.Load($@"{{ ""width"": {width}, ""height"": 240,
                 ""layerDepths"": {{ ""foreground_miniboss_body"": 29000, ""foreground_elevator"": 29000 }},
                 ""solids"": [ {{ ""x"": 0, ""y"": 200, ""width"": {width}, ""height"": 40, ""type"": ""SOLID"" }} ],
                 ""objects"": [ {objects} ] }}");
+            // The new camera snaps to the last level's player, still there when it is made:
+            // start every test level at its left end instead.
+            GameManager.Camera.target.pos.Copy(new Geometry.Position(0, 0));
+            GameManager.Camera.snapToTarget();
+            return level;
         }
 
         /// <summary>

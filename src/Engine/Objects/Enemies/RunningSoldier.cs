@@ -13,7 +13,7 @@ namespace SteelAssaultCs.Engine.Objects.Enemies
     /// </summary>
     class RunningSoldier : GameObject
     {
-        public const double SPEED = 2;
+        private const double SPEED = 2;
         public static readonly Position ORIGIN_PT = new Position(32, 25);
 
         [Component] public readonly CollisionBox collisionBox = new CollisionBox(24, 11, 16, 37);
@@ -74,7 +74,7 @@ namespace SteelAssaultCs.Engine.Objects.Enemies
         /// </summary>
         public class RunningSoldierDeath : DeathBehavior
         {
-            public const int BLINK_TIME = 60;
+            private const int BLINK_TIME = 60;
             public const int DEATH_TIME = 90;
 
             public bool pistolSoldier = false;

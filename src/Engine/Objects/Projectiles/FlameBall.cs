@@ -11,7 +11,7 @@ namespace SteelAssaultCs.Engine.Objects.Projectiles
     /// </summary>
     class FlameBall : Projectile
     {
-        public const int LIFETIME = 30;
+        private const int LIFETIME = 30;
 
         /// <summary>
         /// Degrees the puff turns each frame: positive clockwise on screen.

@@ -49,21 +49,5 @@ namespace SteelAssaultCs.Engine.Objects.Projectiles
                 add<DeleteFlag>();
             }
         }
-
-        /// <summary>
-        /// Whether the collision box overlaps a SOLID collideable.
-        /// </summary>
-        protected bool touchesSolid()
-        {
-            Rectangle rect = get<CollisionBox>() + pos;
-            foreach (Collideable c in GameManager.GetCollideables())
-            {
-                if (c.typ == Collideable.Type.SOLID && c.rect.intersects(rect))
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
     }
 }

@@ -14,8 +14,8 @@ namespace SteelAssaultCs.Engine.Objects.Projectiles
     /// </summary>
     class SpreadingFlame : GameObject
     {
-        public const int SIZE = 16;
-        public const int BURN_TIME = 40;
+        private const int SIZE = 16;
+        private const int BURN_TIME = 40;
 
         public int direction;
         public int chargeFrames;

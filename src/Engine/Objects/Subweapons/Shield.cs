@@ -12,7 +12,7 @@ namespace SteelAssaultCs.Engine.Objects.Subweapons
     /// </summary>
     class Shield : GameObject
     {
-        public const int HURT_TIME = 30;
+        private const int HURT_TIME = 30;
 
         [Component]
         public Health health = new Health(3);

@@ -27,10 +27,7 @@ namespace SteelAssaultCs.Engine.Objects.Bosses.ScorchCentipede
                 sheetWidth = 1,
                 originPt = ORIGIN_PT,
             });
-            add(new RenderPipeline(null)
-            {
-                new RenderNodes.SpriteRenderNode()
-            });
+            add(new RenderPipeline(new RenderNodes.SpriteRenderNode()));
         }
 
         /// <summary>

@@ -14,7 +14,7 @@ namespace SteelAssaultCs.Engine.Objects.Enemies.AssemblyLine
     /// </summary>
     class AssemblyBotFull : GameObject
     {
-        public const int MAX_HEALTH = 4;
+        private const int MAX_HEALTH = 4;
         public static readonly Position ORIGIN_PT = new Position(20, 4);
 
         [Component] public readonly CollisionBox collisionBox = new CollisionBox(8, 4, 25, 52);

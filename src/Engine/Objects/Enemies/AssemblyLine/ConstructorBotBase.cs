@@ -15,9 +15,9 @@ namespace SteelAssaultCs.Engine.Objects.Enemies.AssemblyLine
     /// </summary>
     class ConstructorBotBase : GameObject
     {
-        public const int MAX_HEALTH = 4;
+        private const int MAX_HEALTH = 4;
         public static readonly Position ORIGIN_PT = new Position(32, 24);
-        public static readonly Position CLAW_OFFSET = new Position(32, 56);
+        private static readonly Position CLAW_OFFSET = new Position(32, 56);
 
         [Component] public readonly CollisionBox collisionBox = new CollisionBox(16, 8, 32, 32);
         [Component] public readonly Animation anim = new Animation("Animations/constructorBot.json");

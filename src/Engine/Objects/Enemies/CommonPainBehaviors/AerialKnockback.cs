@@ -10,9 +10,9 @@ namespace SteelAssaultCs.Engine.Objects.Enemies.CommonPainBehaviors
     /// </summary>
     class AerialKnockback : HurtBehavior
     {
-        public const double HSPEED = 2;
-        public const double VSPEED = -3;
-        public const int MAX_TIME = 30;
+        private const double HSPEED = 2;
+        private const double VSPEED = -3;
+        private const int MAX_TIME = 30;
 
         private int ctr;
 

@@ -10,7 +10,7 @@ namespace SteelAssaultCs.Engine.Objects.Enemies.CommonPainBehaviors
     /// </summary>
     class FlashWhiteAndShake : HurtBehavior
     {
-        public const int FLASH_INTERVAL = 4;
+        private const int FLASH_INTERVAL = 4;
 
         public int numFlashes = 3;
         public bool maintainVelocity = false;

@@ -50,10 +50,7 @@ namespace SteelAssaultCs.Engine.Objects.Minibosses.MastodonRiver
                     }
                 },
             });
-            add(new RenderPipeline(null)
-            {
-                new RenderNodes.SpriteRenderNode()
-            });
+            add(new RenderPipeline(new RenderNodes.SpriteRenderNode()));
             add(new CanHurtPlayer());
             // deathBhv is null: the body's Sinking state plays the death.
             add(new CanBeHurt

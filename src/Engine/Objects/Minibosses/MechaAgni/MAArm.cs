@@ -52,10 +52,7 @@ namespace SteelAssaultCs.Engine.Objects.Minibosses.MechaAgni
                 },
                 originPt = ORIGIN_PT
             });
-            add(new RenderPipeline(null)
-            {
-                new RenderNodes.SpriteRenderNode()
-            });
+            add(new RenderPipeline(new RenderNodes.SpriteRenderNode()));
             add(new CanHurtPlayer());
         }
 
