@@ -55,6 +55,13 @@ namespace SteelAssaultCs.Engine
                 // last one visited decides where the camera goes.
                 ObjectFactory.Objs.Each<FollowMarker<Camera>>((obj, marker) =>
                 {
+                    // An object flagged for deletion (the old level's player during a state
+                    // change) is not followed, so the new camera starts where the new level is.
+                    if(obj.has<DeleteFlag>())
+                    {
+                        return;
+                    }
+
                     if(obj.has<Sprite>())
                     {
                         Sprite sprite = obj.get<Sprite>();

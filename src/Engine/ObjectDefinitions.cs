@@ -176,7 +176,6 @@ namespace SteelAssaultCs.Engine {
 			{ "demoEndSlateManager", typeof(DemoEndSlateManager) },
 			{ "difficultySelectManager", typeof(DifficultySelectManager) },
 			{ "redBird", typeof(RedBird) },
-			{ "proton3D", typeof(Proton3D) },
 			{ "bfMiniSkybridge", typeof(BFMiniSkybridge) },
 			{ "boss3ReactorCore", typeof(Boss3ReactorCore) },
 			{ "convergenceElevator", typeof(ConvergenceElevator) },

@@ -217,6 +217,24 @@ namespace SteelAssaultCs.Tests
         }
 
         [Fact]
+        public void StateChange_StartsTheNewCameraAtTheNewLevel_NotAtTheOldPlayer()
+        {
+            TestGame.Run(() =>
+            {
+                TestLevel.Load("""{ "width": 2000, "height": 240 }""");
+                ObjectFactory.Create("player", 1800, 100);
+                TestLevel.Step();
+                GameManager.Camera.snapToTarget();
+                Assert.True(GameManager.Camera.view.x > 1000);
+
+                TestLevel.Load("""{ "width": 2000, "height": 240, "objects": [ { "type": "player", "x": 32, "y": 100 } ] }""");
+                TestLevel.Step();
+                Assert.Equal(0, GameManager.Camera.view.x);
+                Assert.Single(ObjectFactory.Objs.OfType<Engine.Objects.Player>());
+            });
+        }
+
+        [Fact]
         public void UnknownPlacementType_IsLoggedOnce_AndTheLevelGoesOn()
         {
             TestGame.Run(() =>

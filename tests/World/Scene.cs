@@ -26,10 +26,6 @@ namespace SteelAssaultCs.Tests
                 ""layerDepths"": {{ ""foreground_miniboss_body"": 29000, ""foreground_elevator"": 29000 }},
                 ""solids"": [ {{ ""x"": 0, ""y"": 200, ""width"": {width}, ""height"": 40, ""type"": ""SOLID"" }} ],
                 ""objects"": [ {objects} ] }}");
-            // The new camera snaps to the last level's player, still there when it is made:
-            // start every test level at its left end instead.
-            GameManager.Camera.target.pos.Copy(new Geometry.Position(0, 0));
-            GameManager.Camera.snapToTarget();
             return level;
         }
 
