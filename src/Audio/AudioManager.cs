@@ -33,7 +33,7 @@ namespace SteelAssaultCs.Audio
         private static int fadeFrames;
 
         /// <summary>OFF is silent, FULL is 1, and each step between adds a quarter.</summary>
-        public static float Volume(GameSettings.DiscreteScale scale)
+        private static float Volume(GameSettings.DiscreteScale scale)
         {
             return (int)scale / (float)GameSettings.DiscreteScale.FULL;
         }
@@ -114,16 +114,12 @@ namespace SteelAssaultCs.Audio
 
         /// <summary>
         /// Fades the current song out over FADE_FRAMES frames of Update, then plays next (None:
-        /// silence). With no song playing, next starts at once.
+        /// silence).
         /// </summary>
         public static void FadeOutMusic(MusicID next)
         {
             songAfterFade = next;
-            if (Song == MusicID.None)
-            {
-                PlayMusic(next, MusicMode.NONE, false);
-            }
-            else if (fadeFrames == 0)
+            if (fadeFrames == 0)
             {
                 fadeFrames = FADE_FRAMES;
             }
@@ -167,7 +163,7 @@ namespace SteelAssaultCs.Audio
             staticSounds.Clear();
             foreach (SoundEffect effect in effects.Values)
             {
-                effect?.Dispose();
+                effect.Dispose();
             }
             effects.Clear();
         }
@@ -187,11 +183,11 @@ namespace SteelAssaultCs.Audio
             }
             catch (InstancePlayLimitException)
             {
-                // Too many sounds at once: this one is skipped.
+                // MonoGame plays at most 255 instances at once: past that this one is skipped.
             }
         }
 
-        /// <summary>Loads and caches a file; null (and one logged line) when it cannot be played.</summary>
+        /// <summary>Loads and caches a file; null (and one logged line) when there is no audio device.</summary>
         private static SoundEffect Load(string path)
         {
             if (noAudio)
@@ -215,10 +211,6 @@ namespace SteelAssaultCs.Audio
                 noAudio = true;
                 Logger.Warning("No audio device, playing no sound: " + e.Message);
                 return null;
-            }
-            catch (Exception e)
-            {
-                Logger.GameError("Cannot load sound " + path + ": " + e.Message);
             }
             effects[path] = effect;
             return effect;

@@ -29,20 +29,12 @@ namespace SteelAssaultCs.Engine
         }
 
         /// <summary>
-        /// Every area has an entry; an area with no file loads as an empty 320 x 240 level.
+        /// The areas that have a level file; only the start level ships one.
         /// </summary>
-        public static readonly Dictionary<Area, LevelInfo> LEVEL_DATA = MakeLevelData();
-
-        private static Dictionary<Area, LevelInfo> MakeLevelData()
+        public static readonly Dictionary<Area, LevelInfo> LEVEL_DATA = new Dictionary<Area, LevelInfo>
         {
-            var data = new Dictionary<Area, LevelInfo>();
-            foreach (Area area in Enum.GetValues<Area>())
-            {
-                data[area] = new LevelInfo(null, MusicID.None);
-            }
-            data[Area.TRIBUTE_LOGO] = new LevelInfo("Levels/tributeLogo.json", MusicID.TributeLogo);
-            return data;
-        }
+            [Area.TRIBUTE_LOGO] = new LevelInfo("Levels/tributeLogo.json", MusicID.TributeLogo),
+        };
 
         /// <summary>
         /// Placements are created once any part of them (x, y and the "width" / "height"
@@ -63,11 +55,6 @@ namespace SteelAssaultCs.Engine
         {
             currArea = area;
             string file = LEVEL_DATA[area].file;
-            if (file == null)
-            {
-                Logger.GameError("No level data for area " + area + "; loading an empty level.");
-                return;
-            }
             // TitleContainer takes paths relative to the game folder only.
             using (var stream = Path.IsPathRooted(file) ? File.OpenRead(file) : TitleContainer.OpenStream(file))
             using (var reader = new StreamReader(stream))

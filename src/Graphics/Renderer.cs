@@ -58,15 +58,9 @@ namespace SteelAssaultCs.Graphics
         public static void Init()
         {
             GraphicsDevice device = Game.Graphics.GraphicsDevice;
-            if (pixel == null)
-            {
-                pixel = new Texture2D(device, 1, 1);
-                pixel.SetData(new[] { Color.White });
-            }
-            if (maskTarget == null)
-            {
-                maskTarget = new RenderTarget2D(device, Consts.BUFFER_WIDTH, Consts.BUFFER_HEIGHT);
-            }
+            pixel = new Texture2D(device, 1, 1);
+            pixel.SetData(new[] { Color.White });
+            maskTarget = new RenderTarget2D(device, Consts.BUFFER_WIDTH, Consts.BUFFER_HEIGHT);
         }
 
         public static void Execute(DepthSortedList calls)
@@ -127,7 +121,7 @@ namespace SteelAssaultCs.Graphics
 
         private static Color ToColor(RgbColor c)
         {
-            return c == null ? Color.White : new Color(c.r, c.g, c.b, c.a);
+            return new Color(c.r, c.g, c.b, c.a);
         }
 
         /// <summary>
@@ -137,10 +131,6 @@ namespace SteelAssaultCs.Graphics
         /// </summary>
         private static void DrawTextured(TexturedDrawCall t)
         {
-            if (t.texture == null)
-            {
-                return;
-            }
             Use(t.blendMode, t.shader);
             XnaRectangle src = t.area.width == 0 && t.area.height == 0
                 ? t.texture.Bounds
@@ -174,10 +164,6 @@ namespace SteelAssaultCs.Graphics
 
         private static void DrawLine(LineDrawCall l)
         {
-            if (l.line.begin is null || l.line.end is null)
-            {
-                return;
-            }
             Use(l.blendMode, null);
             Color color = ToColor(l.color);
             // Through pixel centres, so a line on whole coordinates lights those pixels.
@@ -204,14 +190,12 @@ namespace SteelAssaultCs.Graphics
 
         private static void DrawHead(LineDrawCall.Head head, Vector2 at, float angle, Color color)
         {
-            if (head == null || head.texture == null)
+            if (head == null)
             {
                 return;
             }
             Texture2D tex = Keyed(head.texture, head.transparent);
-            XnaRectangle src = head.texRect.width == 0 && head.texRect.height == 0
-                ? tex.Bounds
-                : new XnaRectangle((int)head.texRect.x, (int)head.texRect.y, head.texRect.width, head.texRect.height);
+            var src = new XnaRectangle((int)head.texRect.x, (int)head.texRect.y, head.texRect.width, head.texRect.height);
             Batch.Draw(tex, at, src, color, angle, new Vector2(src.Width / 2f, src.Height / 2f - head.verticalOffset),
                 Vector2.One, SpriteEffects.None, 0);
         }

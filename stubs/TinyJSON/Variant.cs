@@ -3,13 +3,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Reflection;
 
 namespace TinyJSON {
     public abstract class Variant {
-        protected static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
-
         public virtual Variant this[string key] {
             get => throw new InvalidCastException("not an object");
             set => throw new InvalidCastException("not an object");
@@ -23,25 +20,18 @@ namespace TinyJSON {
         public static explicit operator double(Variant v) => v.AsDouble();
         public static explicit operator int(Variant v) => Convert.ToInt32(v.AsDouble());
         public static explicit operator bool(Variant v) => v.AsBool();
-        public static explicit operator string(Variant v) => v?.AsString();
+        public static explicit operator string(Variant v) => v.AsString();
 
-        /// <summary>Builds a new T from this value (public fields and settable properties by name).</summary>
+        /// <summary>Builds a new T from this object by its settable properties (strings, and enums as numbers).</summary>
         public T Make<T>() => (T)Decode(this, typeof(T));
 
         static object Decode(Variant v, Type t) {
-            if (v == null) return t.IsValueType ? Activator.CreateInstance(t) : null;
             if (t == typeof(string)) return (string)v;
-            if (t == typeof(bool)) return (bool)v;
-            if (t.IsEnum) return v is ProxyString s ? Enum.Parse(t, s.value, true) : Enum.ToObject(t, (long)(double)v);
-            if (t.IsPrimitive) return Convert.ChangeType((double)v, t, Inv);
-            if (!(v is ProxyObject obj)) throw new InvalidCastException("cannot make " + t.Name + " from " + v.GetType().Name);
+            if (t.IsEnum) return Enum.ToObject(t, (long)(double)v);
             object result = Activator.CreateInstance(t, true);
-            foreach (var kv in obj) {
-                const BindingFlags flags = BindingFlags.Public | BindingFlags.Instance;
-                FieldInfo field = t.GetField(kv.Key, flags);
-                PropertyInfo prop = t.GetProperty(kv.Key, flags);
-                if (field != null && !field.IsInitOnly) field.SetValue(result, Decode(kv.Value, field.FieldType));
-                else if (prop != null && prop.CanWrite) prop.SetValue(result, Decode(kv.Value, prop.PropertyType));
+            foreach (var kv in (ProxyObject)v) {
+                PropertyInfo prop = t.GetProperty(kv.Key, BindingFlags.Public | BindingFlags.Instance);
+                if (prop != null && prop.CanWrite) prop.SetValue(result, Decode(kv.Value, prop.PropertyType));
             }
             return result;
         }
@@ -51,21 +41,18 @@ namespace TinyJSON {
         internal readonly double value;
         public ProxyNumber(double value) { this.value = value; }
         protected override double AsDouble() => value;
-        protected override string AsString() => value.ToString("R", Inv);
     }
 
     public sealed class ProxyBoolean : Variant {
         internal readonly bool value;
         public ProxyBoolean(bool value) { this.value = value; }
         protected override bool AsBool() => value;
-        protected override string AsString() => value ? "true" : "false";
     }
 
     public sealed class ProxyString : Variant {
         internal readonly string value;
         public ProxyString(string value) { this.value = value; }
         protected override string AsString() => value;
-        protected override double AsDouble() => double.Parse(value, NumberStyles.Float, Inv);
     }
 
     public sealed class ProxyArray : Variant, IEnumerable<Variant> {

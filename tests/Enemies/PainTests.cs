@@ -77,7 +77,7 @@ namespace SteelAssaultCs.Tests
                 Assert.Equal(DamageType.PUNCH, died);
                 Assert.IsType<SimpleDeath>(g.get<IsDying>().behavior);
                 Assert.False(g.has<IsHurt>());
-                Arena.StepUntil(() => !ObjectFactory.Objs.Contains(g), SimpleDeath.MAX_TIME + 2, "the deletion");
+                Arena.StepUntil(() => !ObjectFactory.Objs.Contains(g), 120, "the deletion");
             });
         }
 

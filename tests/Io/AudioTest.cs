@@ -26,9 +26,7 @@ namespace SteelAssaultCs.Tests {
                     Assert.Equal(MusicID.None, AudioManager.Song);
                     Assert.Equal(1f, AudioManager.MusicVolume);
 
-                    // With nothing playing, the next song starts at once; sounds play without error.
-                    AudioManager.FadeOutMusic(MusicID.TributeLogo);
-                    Assert.Equal(MusicID.TributeLogo, AudioManager.Song);
+                    // Sounds, static or not, play without error.
                     AudioManager.PlaySound(SoundID.Punch, true);
                     AudioManager.PlaySound(SoundID.Punch, true);
                     AudioManager.PlaySound(SoundID.SmlExplode);

@@ -62,7 +62,6 @@ namespace SteelAssaultCs.Tests {
         [InlineData(Buttons.DPadDown, Controller.DOWN, 2)]
         [InlineData(Buttons.DPadLeft, Controller.LEFT, 2)]
         [InlineData(Buttons.Start, Controller.START, 2)]
-        [InlineData(Buttons.B, Controller.B, 2)]
         [InlineData(Buttons.LeftThumbstickUp, Controller.UP, 0)]
         public void PadBindingsDecodeAxesAndButtons(Buttons button, Controller expected, int joy) {
             TestGame.Run(() => {

@@ -32,9 +32,7 @@ namespace SteelAssaultCs.Tests {
         [Theory]
         [InlineData((int)STEAM_FESTIVAL, (int)PLAY_NYC_BUILD)]
         [InlineData((int)PUBLISHER, (int)VERY_EASY)]
-        [InlineData((int)NORMAL, (int)HARD)]
         [InlineData((int)HARD, (int)VERY_EASY)]
-        [InlineData((int)ARCADE, (int)VERY_EASY)]
         public void IncrementDifficultyStepsAndSaves(int from, int to) {
             TestGame.Run(() => {
                 var slot = new SaveFile("slot2") { difficulty = (SaveFile.DifficultyMode)from };

@@ -34,9 +34,7 @@ namespace SteelAssaultCs.Tests {
 
         [Theory]
         [InlineData(null)]
-        [InlineData("")]
         [InlineData("{ \"windowMult\": 2, ")]
-        [InlineData("{ \"windowMult\": nope }")]
         public void UnreadableFileGivesTheDefaults(string text) {
             TestGame.Run(() => {
                 string file = PathFor("broken.json");

@@ -97,7 +97,7 @@ namespace SteelAssaultCs.Tests
         }
 
         [Fact]
-        public void StartLevel_ShipsWithItsSong_AndAnAreaWithoutFileLoadsEmpty()
+        public void StartLevel_ShipsWithItsSong()
         {
             TestGame.Run(() =>
             {
@@ -106,12 +106,6 @@ namespace SteelAssaultCs.Tests
                 TestLevel.Step();
                 Assert.Equal((Level.Area.TRIBUTE_LOGO, 320, 240), (GameManager.Level.currArea, GameManager.Level.width(), GameManager.Level.height()));
                 Assert.Single(ObjectFactory.Objs.OfType<TributeLogoManager>());
-
-                Game.Manager.changeState(Level.Area.DC_STREETS_1);
-                TestLevel.Step();
-                Assert.Equal((Level.Area.DC_STREETS_1, 320, 240), (GameManager.Level.currArea, GameManager.Level.width(), GameManager.Level.height()));
-                Assert.Empty(GameManager.Level.solidity);
-                Assert.Empty(ObjectFactory.Objs.OfType<TributeLogoManager>());
             });
         }
 

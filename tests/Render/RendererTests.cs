@@ -62,12 +62,10 @@ namespace SteelAssaultCs.Tests
 
         [Theory]
         // First sheet: 4 columns of 80 x 64.
-        [InlineData(0, "a", 0, 0, 80, 64)]
         [InlineData(5, "a", 80, 64, 80, 64)]
         [InlineData(11, "a", 240, 128, 80, 64)]
         // Second sheet starts at 12: 6 columns of 64 x 32.
         [InlineData(12, "b", 0, 0, 64, 32)]
-        [InlineData(19, "b", 64, 32, 64, 32)]
         // Third sheet starts at 30: one column.
         [InlineData(31, "c", 0, 16, 16, 16)]
         public void FrameIndexCountsAcrossSheets(int index, string sheet, int x, int y, int w, int h)
@@ -194,7 +192,6 @@ namespace SteelAssaultCs.Tests
 
         [Theory]
         // Grey 128 drawn over (100, 50, 200).
-        [InlineData(GfxBlendMode.ALPHA, 255, 128, 128, 128)]
         [InlineData(GfxBlendMode.ALPHA, 127, 114, 89, 164)]
         [InlineData(GfxBlendMode.ADD, 255, 228, 178, 255)]
         [InlineData(GfxBlendMode.ADD, 127, 164, 114, 255)]

@@ -227,22 +227,17 @@ namespace SteelAssaultCs.Tests
                 TestLevel.Load("""{ "width": 320, "height": 240 }""");
                 var obj = ObjectFactory.Create<Animated>();
                 Assert.Equal("", obj.anim.curr());
-                Assert.Same(obj.anim.animScripts, ObjectFactory.Create<Animated>().anim.animScripts);
 
                 obj.anim.change("loop");
                 TestLevel.Step(3);
                 obj.anim.change("loop");
                 Assert.Equal((2, 1), (obj.anim.animIndex, obj.anim.animCounter));
                 Assert.Null(obj.anim.frameName());
-                obj.anim.change("no such animation");
-                Assert.Equal("loop", obj.anim.curr());
 
                 obj.anim.change(6);
                 Assert.Equal(("named", 1, 0, "first"), (obj.anim.curr(), obj.anim.animIndex, obj.anim.animCounter, obj.anim.frameName()));
                 TestLevel.Step();
                 Assert.Equal("second", obj.anim.frameName());
-
-                Assert.ThrowsAny<Exception>(() => new Animation("Data/Systems/missing.json"));
             });
         }
 

@@ -37,8 +37,7 @@ namespace SteelAssaultCs.Engine.Components
         public bool frameOverride = false;
 
         /// <summary>
-        /// path is relative to the game folder, e.g. "Animations/pigeon.json"; a missing or broken
-        /// file throws.
+        /// path is relative to the game folder, e.g. "Animations/pigeon.json".
         /// </summary>
         public Animation(string path)
         {
@@ -52,7 +51,7 @@ namespace SteelAssaultCs.Engine.Components
         private static Data load(string path)
         {
             string text;
-            using (var stream = Path.IsPathRooted(path) ? File.OpenRead(path) : TitleContainer.OpenStream(path))
+            using (var stream = TitleContainer.OpenStream(path))
             using (var reader = new StreamReader(stream))
             {
                 text = reader.ReadToEnd();
@@ -81,18 +80,9 @@ namespace SteelAssaultCs.Engine.Components
             return ret;
         }
 
-        /// <summary>
-        /// An unknown name is logged and leaves the current animation playing.
-        /// </summary>
         public void change(string name)
         {
-            int id = data.names.IndexOf(name);
-            if (id == -1)
-            {
-                Logger.Warning("Animation has no \"" + name + "\"");
-                return;
-            }
-            change(id);
+            change(data.names.IndexOf(name));
         }
 
         /// <summary>

@@ -3,7 +3,8 @@ using SteelAssaultCs.Geometry;
 namespace SteelAssaultCs.Engine.Components
 {
     /// <summary>
-    /// Makes the object's collision box a solid for everything else (GameManager.GetCollideables).
+    /// Makes the object's collision box (or bounding box) a solid for everything else
+    /// (GameManager.GetCollideables).
     /// </summary>
     class Solid
     {

@@ -73,8 +73,7 @@ namespace SteelAssaultCs.Engine.Components
         public Rectangle sourceRect()
         {
             Sheet s = sheet(out int frame);
-            int columns = s.columns < 1 ? 1 : s.columns;
-            return new Rectangle((frame % columns) * s.width, (frame / columns) * s.height, s.width, s.height);
+            return new Rectangle((frame % s.columns) * s.width, (frame / s.columns) * s.height, s.width, s.height);
         }
 
         public Position origin()
@@ -114,13 +113,13 @@ namespace SteelAssaultCs.Engine.Components
         /// </summary>
         public int width
         {
-            get { return spritesheets.Count == 0 ? 0 : sheet(out _).width; }
+            get { return sheet(out _).width; }
             set { single.width = value; }
         }
 
         public int height
         {
-            get { return spritesheets.Count == 0 ? 0 : sheet(out _).height; }
+            get { return sheet(out _).height; }
             set { single.height = value; }
         }
     }

@@ -12,12 +12,7 @@ namespace SteelAssaultCs.Engine.Markers
 
         public override void init()
         {
-            rect = new Rectangle(pos, size("width"), size("height"));
-        }
-
-        private int size(string name)
-        {
-            return attributes != null && attributes.TryGetValue(name, out var s) ? int.Parse(s) : 0;
+            rect = new Rectangle(pos, int.Parse(attributes["width"]), int.Parse(attributes["height"]));
         }
     }
 }

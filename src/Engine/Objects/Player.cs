@@ -169,10 +169,5 @@ namespace SteelAssaultCs.Engine.Objects
         {
             attackState = FSM<Player>.Switch<T>(attackState, this);
         }
-
-        public override void onDelete()
-        {
-            get<Zipline>().add(new DeleteFlag());
-        }
     }
 }

@@ -1,4 +1,3 @@
-using SteelAssaultCs.Engine.Components;
 using SteelAssaultCs.Engine.Markers;
 
 namespace SteelAssaultCs.Engine.Objects
@@ -16,13 +15,7 @@ namespace SteelAssaultCs.Engine.Objects
         public override void enter(Player obj)
         {
             base.enter(obj);
-            obj.remove<ControlMarker>();
-            obj.changeAttackState<PlayerNoAttack>();
-            if (obj.get<Zipline>().state != null)
-            {
-                obj.get<Zipline>().release();
-            }
-            obj.get<PhysicsFlags>().checkCollision = true;
+            PlayerHurtState.loseControl(obj);
             obj.vel.hspeed = 0;
             obj.anim.change("death");
             obj.add(new FlashMarker() { blink = true, interval = 6 });
@@ -31,10 +24,7 @@ namespace SteelAssaultCs.Engine.Objects
         public override State<Player> update(Player obj)
         {
             counter++;
-            if (obj.vel.vspeed > P_VSPD_LIMIT)
-            {
-                obj.vel.vspeed = P_VSPD_LIMIT;
-            }
+            PlayerHurtState.capFallSpeed(obj);
             if (counter == DEATH_TIME)
             {
                 Game.Manager.transitionState(GameManager.Level.currArea);

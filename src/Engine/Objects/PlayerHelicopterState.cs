@@ -17,8 +17,7 @@ namespace SteelAssaultCs.Engine.Objects
 
         public override void enter(Player obj)
         {
-            TSHelicopter heli = ObjectFactory.Objs.First<TSHelicopter>();
-            lastHeliPos = heli != null ? new Position(heli.pos) : null;
+            lastHeliPos = new Position(ObjectFactory.Objs.First<TSHelicopter>().pos);
             var flags = obj.get<PhysicsFlags>();
             flags.applyGravity = false;
             flags.checkCollision = false;
@@ -29,10 +28,6 @@ namespace SteelAssaultCs.Engine.Objects
         public override State<Player> update(Player obj)
         {
             TSHelicopter heli = ObjectFactory.Objs.First<TSHelicopter>();
-            if (heli == null || lastHeliPos == null)
-            {
-                return new PlayerAirState();
-            }
             if (obj.has<ControlMarker>() && Input.IsPressed[Controller.A])
             {
                 return new PlayerAirState();

@@ -14,9 +14,12 @@ namespace SteelAssaultCs.Engine.Objects
 
         public int counter = 0;
 
-        public override void enter(Player obj)
+        /// <summary>
+        /// Entry shared with PlayerDeathState: control, any attack and any zipline end, and the
+        /// player falls against the solids.
+        /// </summary>
+        public static void loseControl(Player obj)
         {
-            base.enter(obj);
             obj.remove<ControlMarker>();
             obj.changeAttackState<PlayerNoAttack>();
             if (obj.get<Zipline>().state != null)
@@ -24,6 +27,23 @@ namespace SteelAssaultCs.Engine.Objects
                 obj.get<Zipline>().release();
             }
             obj.get<PhysicsFlags>().checkCollision = true;
+        }
+
+        /// <summary>
+        /// Caps the fall speed as PlayerMoveState does (also for PlayerDeathState).
+        /// </summary>
+        public static void capFallSpeed(Player obj)
+        {
+            if (obj.vel.vspeed > P_VSPD_LIMIT)
+            {
+                obj.vel.vspeed = P_VSPD_LIMIT;
+            }
+        }
+
+        public override void enter(Player obj)
+        {
+            base.enter(obj);
+            loseControl(obj);
             obj.vel.hspeed = obj.dir == Direction.LEFT ? KNOCKBACK_HSPD : -KNOCKBACK_HSPD;
             obj.vel.vspeed = KNOCKBACK_VSPD;
             obj.add(new Invulnerable(P_HURTTIME));
@@ -33,11 +53,8 @@ namespace SteelAssaultCs.Engine.Objects
         public override State<Player> update(Player obj)
         {
             counter++;
-            if (obj.vel.vspeed > P_VSPD_LIMIT)
-            {
-                obj.vel.vspeed = P_VSPD_LIMIT;
-            }
-            if (counter >= 2 && (bool)obj.get<PhysicsFlags>().floorCollision)
+            capFallSpeed(obj);
+            if (counter >= 2 && obj.get<PhysicsFlags>().floorCollision)
             {
                 obj.vel.hspeed = 0;
                 obj.add(new ControlMarker());

@@ -29,7 +29,7 @@ namespace SteelAssaultCs.Engine.Objects
         public override State<Player> update(Player obj)
         {
             counter++;
-            if (!(bool)obj.get<PhysicsFlags>().floorCollision)
+            if (!obj.get<PhysicsFlags>().floorCollision)
             {
                 return new PlayerAirState();
             }

@@ -77,11 +77,7 @@ namespace SteelAssaultCs.Engine.Objects
         public void release()
         {
             state = null;
-            Player p = ObjectUtil.GetPlayer();
-            if (p != null)
-            {
-                p.ziplineTimer = COOLDOWN;
-            }
+            ObjectUtil.GetPlayer().ziplineTimer = COOLDOWN;
         }
 
         /// <summary>Unit vector from start to hook, in screen coordinates (y down).</summary>

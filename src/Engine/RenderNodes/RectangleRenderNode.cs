@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using SteelAssaultCs.Engine.Components;
 using SteelAssaultCs.Geometry;
-using SteelAssaultCs.Graphics;
 using SteelAssaultCs.Graphics.DrawCalls;
 
 namespace SteelAssaultCs.Engine.RenderNodes
@@ -17,14 +16,13 @@ namespace SteelAssaultCs.Engine.RenderNodes
 
         public override void draw(ICollection<DrawCall> ret, GameObject obj)
         {
-            if (bbox == null || !obj.tryGet<Renderable>(out var renderable) || !renderable.visible)
+            if (!obj.tryGet<Renderable>(out var renderable) || !renderable.visible)
             {
                 return;
             }
             ret.Add(new RectangleDrawCall
             {
                 rect = bbox + obj.pos - GameManager.Camera.view.pos,
-                color = new RgbColor(),
                 depth = renderable.depth,
             });
         }

@@ -35,7 +35,7 @@ namespace SteelAssaultCs.Engine.RenderNodes
             {
                 blendMode = GfxBlendMode.ALPHA;
             }
-            if (!obj.tryGet(out color) || color == null)
+            if (!obj.tryGet(out color))
             {
                 color = new RgbColor();
             }
@@ -44,27 +44,22 @@ namespace SteelAssaultCs.Engine.RenderNodes
 
         /// <summary>
         /// Adds one TexturedDrawCall for the sprite's current frame, none when the renderable is
-        /// hidden or the frame's sheet has no texture. The frame's top-left sits at the object's
-        /// position plus the sheet's renderOffset; flipX / flipY mirror the frame (offset included)
-        /// about the sprite's origin, about which rotation and scale also turn; the sprite's own
-        /// renderOffset then shifts it unmirrored.
+        /// hidden. The frame's top-left sits at the object's position plus the sheet's renderOffset;
+        /// flipX / flipY mirror the frame (offset included) about the sprite's origin, about which
+        /// rotation and scale also turn; the sprite's own renderOffset then shifts it unmirrored.
         /// </summary>
         public static void generateDrawCalls(
             ICollection<DrawCall> ret, GameObject obj, Renderable renderable, Sprite sprite,
             GfxBlendMode blendMode, RgbColor color, GameShader shader, int depth, bool absolute)
         {
-            if (!renderable.visible || sprite.spritesheets.Count == 0)
+            if (!renderable.visible)
             {
                 return;
             }
             Sprite.Sheet sheet = sprite.sheet(out _);
-            if (sheet.path == null)
-            {
-                return;
-            }
 
             Position origin = sprite.origin();
-            Position topLeft = sheet.renderOffset == null ? new Position(0, 0) : new Position(sheet.renderOffset);
+            Position topLeft = new Position(sheet.renderOffset);
             if (sprite.flipX)
             {
                 topLeft.x = 2 * origin.x - topLeft.x - sheet.width;

@@ -16,9 +16,8 @@ namespace SteelAssaultCs.Engine.Systems
         {
             ObjectFactory.Objs.EachDynamic<FlashMarker>((obj, marker) =>
             {
-                int interval = marker.interval < 1 ? 1 : marker.interval;
-                bool on = (marker.ctr / interval) % 2 == 0;
-                if (marker.delete && marker.ctr >= interval)
+                bool on = (marker.ctr / marker.interval) % 2 == 0;
+                if (marker.delete && marker.ctr >= marker.interval)
                 {
                     on = false;
                     obj.remove<FlashMarker>();

@@ -34,13 +34,12 @@ namespace SteelAssaultCs.Engine.Systems
         /// Perspective projection onto the view: x and y shrink toward the view's centre by
         /// camera.focalLength / distance, the sprite's origin lands on the projected point (in view
         /// coordinates), its scale makes it scale3D.amt world units wide, and nearer points get
-        /// smaller depths (100 per unit of distance). Points at or behind the camera, or with no
-        /// camera, are hidden.
+        /// smaller depths (100 per unit of distance). Points at or behind the camera are hidden.
         /// </summary>
         public static void Apply3DTransformation(GameObject obj, Position3D pos3D, Scale3D scale3D, Camera3D camera, Sprite spr, Renderable renderInfo)
         {
-            Position3D rel = camera == null ? null : pos3D - camera.pos3D;
-            if (rel == null || rel.z <= Camera3D.NEAR)
+            Position3D rel = pos3D - camera.pos3D;
+            if (rel.z <= Camera3D.NEAR)
             {
                 renderInfo.visible = false;
                 return;
@@ -50,7 +49,7 @@ namespace SteelAssaultCs.Engine.Systems
 
             renderInfo.visible = true;
             renderInfo.depth = (int)(rel.z * 100);
-            spr.scale = spr.width > 0 ? scale3D.amt * perspective / spr.width : 1;
+            spr.scale = scale3D.amt * perspective / spr.width;
             obj.pos.Copy(projected - spr.origin());
         }
     }

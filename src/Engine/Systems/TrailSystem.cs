@@ -58,7 +58,7 @@ namespace SteelAssaultCs.Engine.Systems
 
             ObjectFactory.Objs.EachDynamic<MakeTrail>((obj, trail) =>
             {
-                if (trail.timeToLive <= 0 || GameManager.UniversalCounter % (trail.speed < 1 ? 1 : trail.speed) != 0)
+                if (GameManager.UniversalCounter % trail.speed != 0)
                 {
                     return;
                 }

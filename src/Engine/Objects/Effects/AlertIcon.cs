@@ -8,7 +8,7 @@ namespace SteelAssaultCs.Engine.Objects.Effects
 {
     /// <summary>
     /// An icon over an object's head: it keeps parentOffset from its parent's centre and deletes
-    /// itself after timeToExpiration frames, or with its parent.
+    /// itself after timeToExpiration frames.
     /// </summary>
     class AlertIcon : GameObject
     {
@@ -44,14 +44,7 @@ namespace SteelAssaultCs.Engine.Objects.Effects
             get<Sprite>().index = (int)type;
             get<Renderable>().visible = true;
 
-            if (parent != null)
-            {
-                if (parent.has<DeleteFlag>())
-                {
-                    add<DeleteFlag>();
-                }
-                pos.Copy(ObjectUtil.GetCenter(parent) + parentOffset);
-            }
+            pos.Copy(ObjectUtil.GetCenter(parent) + parentOffset);
 
             timeToExpiration--;
             if (timeToExpiration <= 0)

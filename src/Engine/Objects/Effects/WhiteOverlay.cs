@@ -9,8 +9,7 @@ namespace SteelAssaultCs.Engine.Objects.Effects
 {
     /// <summary>
     /// A white flash over the whole screen. FADE_IN turns it opaque over fadeTime frames;
-    /// fadeOut(n) clears it over n frames and then deletes it. A positive timeToLive deletes it
-    /// after that many frames, -1 never.
+    /// fadeOut(n) clears it over n frames and then deletes it.
     /// </summary>
     class WhiteOverlay : GameObject
     {
@@ -22,6 +21,9 @@ namespace SteelAssaultCs.Engine.Objects.Effects
 
         public Mode mode = Mode.FADE_IN;
         public int fadeTime = 60;
+        /// <summary>
+        /// GameManager sets it to -1; the overlay ends through fadeOut alone.
+        /// </summary>
         public int timeToLive = -1;
         public double alpha = 0;
 
@@ -49,11 +51,6 @@ namespace SteelAssaultCs.Engine.Objects.Effects
                     alpha = 0;
                     add<DeleteFlag>();
                 }
-            }
-
-            if (timeToLive > 0 && --timeToLive == 0)
-            {
-                add<DeleteFlag>();
             }
         }
 

@@ -14,7 +14,7 @@ namespace SteelAssaultCs.Engine.Objects.Enemies
     class RunningSoldier : GameObject
     {
         private const double SPEED = 2;
-        public static readonly Position ORIGIN_PT = new Position(32, 25);
+        private static readonly Position ORIGIN_PT = new Position(32, 25);
 
         [Component] public readonly CollisionBox collisionBox = new CollisionBox(24, 11, 16, 37);
         [Component] public readonly Animation anim = new Animation("Animations/runningSoldier.json");
@@ -83,24 +83,18 @@ namespace SteelAssaultCs.Engine.Objects.Enemies
 
             public override void WhileDying(GameObject obj)
             {
-                obj.tryGet<Velocity>(out Velocity vel);
+                Velocity vel = obj.get<Velocity>();
                 if (ctr == 0)
                 {
-                    if (obj.tryGet<Animation>(out Animation a))
-                    {
-                        a.change("death");
-                    }
-                    if (vel != null)
-                    {
-                        vel.hspeed = obj.FacePlayerDirection() == Direction.LEFT ? 1.5 : -1.5;
-                        vel.vspeed = -2;
-                    }
+                    obj.get<Animation>().change("death");
+                    vel.hspeed = obj.FacePlayerDirection() == Direction.LEFT ? 1.5 : -1.5;
+                    vel.vspeed = -2;
                     if (pistolSoldier)
                     {
                         AudioManager.PlaySound(SoundID.PistolSoldierDeath, true);
                     }
                 }
-                else if (vel != null && obj.tryGet<PhysicsFlags>(out PhysicsFlags flags) && flags.floorCollision)
+                else if (obj.get<PhysicsFlags>().floorCollision)
                 {
                     vel.hspeed = 0;
                 }

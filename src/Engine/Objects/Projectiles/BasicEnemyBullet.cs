@@ -31,8 +31,7 @@ namespace SteelAssaultCs.Engine.Objects.Projectiles
 
             // DamageSystem runs after the objects' updates, so the hit still lands this frame.
             Player p = ObjectUtil.GetPlayer();
-            if (touchesSolid() || (p != null && p.has<DamageBox>() &&
-                                   (ObjectUtil.GetAttackBox(this) + pos).intersects(p.get<DamageBox>() + p.pos)))
+            if (touchesSolid() || (p != null && (ObjectUtil.GetAttackBox(this) + pos).intersects(p.get<DamageBox>() + p.pos)))
             {
                 add<DeleteFlag>();
             }

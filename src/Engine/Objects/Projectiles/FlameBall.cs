@@ -16,7 +16,7 @@ namespace SteelAssaultCs.Engine.Objects.Projectiles
         /// <summary>
         /// Degrees the puff turns each frame: positive clockwise on screen.
         /// </summary>
-        public double curl;
+        private double curl;
 
         private static int oddCounter;
 

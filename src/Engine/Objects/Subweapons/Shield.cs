@@ -33,11 +33,7 @@ namespace SteelAssaultCs.Engine.Objects.Subweapons
 
         public override void update()
         {
-            Player p = ObjectUtil.GetPlayer();
-            if (p != null)
-            {
-                pos.Copy(p.GetCenter() - get<Sprite>().origin());
-            }
+            pos.Copy(ObjectUtil.GetPlayerCtr() - get<Sprite>().origin());
 
             if (health.amt <= 0)
             {

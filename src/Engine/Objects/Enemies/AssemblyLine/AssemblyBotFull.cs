@@ -15,7 +15,7 @@ namespace SteelAssaultCs.Engine.Objects.Enemies.AssemblyLine
     class AssemblyBotFull : GameObject
     {
         private const int MAX_HEALTH = 4;
-        public static readonly Position ORIGIN_PT = new Position(20, 4);
+        private static readonly Position ORIGIN_PT = new Position(20, 4);
 
         [Component] public readonly CollisionBox collisionBox = new CollisionBox(8, 4, 25, 52);
         [Component] public Velocity vel = new Velocity();

@@ -16,7 +16,7 @@ namespace SteelAssaultCs.Engine.Objects.Enemies.AssemblyLine
     class ConstructorBotBase : GameObject
     {
         private const int MAX_HEALTH = 4;
-        public static readonly Position ORIGIN_PT = new Position(32, 24);
+        private static readonly Position ORIGIN_PT = new Position(32, 24);
         private static readonly Position CLAW_OFFSET = new Position(32, 56);
 
         [Component] public readonly CollisionBox collisionBox = new CollisionBox(16, 8, 32, 32);

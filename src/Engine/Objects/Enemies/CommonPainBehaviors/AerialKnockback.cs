@@ -5,42 +5,29 @@ using SteelAssaultCs.Geometry;
 namespace SteelAssaultCs.Engine.Objects.Enemies.CommonPainBehaviors
 {
     /// <summary>
-    /// Knocks the object up and away from the player; the hurt ends when it lands (or, for an
-    /// object without physics, after MAX_TIME frames).
+    /// Knocks the object up and away from the player; the hurt ends when it lands.
     /// </summary>
     class AerialKnockback : HurtBehavior
     {
         private const double HSPEED = 2;
         private const double VSPEED = -3;
-        private const int MAX_TIME = 30;
-
-        private int ctr;
 
         public override void WhileHurt(GameObject obj)
         {
             IsHurt hurt = obj.get<IsHurt>();
-            obj.tryGet<Velocity>(out Velocity vel);
+            Velocity vel = obj.get<Velocity>();
 
             if (!hurt.playedAnim)
             {
                 hurt.playedAnim = true;
-                ctr = 0;
-                if (vel != null)
-                {
-                    vel.hspeed = obj.FacePlayerDirection() == Direction.LEFT ? HSPEED : -HSPEED;
-                    vel.vspeed = VSPEED;
-                }
+                vel.hspeed = obj.FacePlayerDirection() == Direction.LEFT ? HSPEED : -HSPEED;
+                vel.vspeed = VSPEED;
                 return;
             }
 
-            ctr++;
-            bool landed = obj.tryGet<PhysicsFlags>(out PhysicsFlags flags) && flags.floorCollision;
-            if (landed || ctr >= MAX_TIME)
+            if (obj.get<PhysicsFlags>().floorCollision)
             {
-                if (vel != null)
-                {
-                    vel.hspeed = 0;
-                }
+                vel.hspeed = 0;
                 obj.remove<IsHurt>();
             }
         }

@@ -9,7 +9,7 @@ namespace SteelAssaultCs.Engine.Objects.Enemies.CommonPainBehaviors
     /// <summary>
     /// The usual reaction to a hit: the damage (the marker's override, else DamageSystem's
     /// default) comes off Health, the damage sound and a spark play, and the object is hurt, or
-    /// dying once its health is gone. A null hurt or death behaviour adds no marker, leaving that
+    /// dying once its health is gone. A null death behaviour adds no IsDying, leaving the death
     /// to the object itself (MABase watches its own health).
     /// </summary>
     class NormalDamage : DamageContactBehavior
@@ -21,12 +21,9 @@ namespace SteelAssaultCs.Engine.Objects.Enemies.CommonPainBehaviors
                 damage = DamageSystem.DEFAULT_DAMAGES[type];
             }
 
-            bool dead = false;
-            if (obj.tryGet<Health>(out Health health))
-            {
-                health.amt -= damage;
-                dead = health.amt <= 0;
-            }
+            Health health = obj.get<Health>();
+            health.amt -= damage;
+            bool dead = health.amt <= 0;
 
             AudioManager.PlaySound(marker.dmgSoundOverrides.TryGetValue(type, out SoundID sound) ? sound : marker.dmgSound, true);
             HitSpak.Create(ObjectUtil.GetCenter(obj), marker.spakOverrides.TryGetValue(type, out string kind) ? kind : "medium");
@@ -34,10 +31,7 @@ namespace SteelAssaultCs.Engine.Objects.Enemies.CommonPainBehaviors
             if (!dead)
             {
                 HurtBehavior hurt = marker.hurtBhvOverrides.TryGetValue(type, out HurtBehavior h) ? h : marker.hurtBhv;
-                if (hurt != null)
-                {
-                    obj.add(new IsHurt { behavior = hurt });
-                }
+                obj.add(new IsHurt { behavior = hurt });
                 marker.onHurtEnter?.Invoke(obj, type);
             }
             else

@@ -21,8 +21,7 @@ namespace SteelAssaultCs.Engine.Objects.Enemies.CommonPainBehaviors
         {
             if (ctr % explosionInterval == 0)
             {
-                BoundingBox box = ObjectUtil.GetCollisionBox(obj) ?? new BoundingBox(0, 0, 0, 0);
-                Explosion.GenerateWithinArea(area: box + obj.pos, sfxHit: true, depth: Consts.SPAKS_DEPTH);
+                Explosion.GenerateWithinArea(area: ObjectUtil.GetCollisionBox(obj) + obj.pos, sfxHit: true, depth: Consts.SPAKS_DEPTH);
             }
             ctr++;
 
