@@ -67,7 +67,7 @@ namespace SteelAssaultCs.Tests
                         { "x": 0, "y": 440, "width": 640, "height": 40, "type": "FLOOR", "fallThru": true, "hasShadow": false },
                         { "x": 600, "y": 0, "width": 40, "height": 440 } ] }
                     """);
-                Assert.Equal(Level.Area.TUTORIAL, level.currArea);
+                Assert.Equal(Level.Area.DC_STREETS_1, level.currArea);
                 Assert.Equal((640, 480), (level.width(), level.height()));
                 Assert.Equal(29000, level.layerDepths["foreground_elevator"]);
                 Assert.Equal(250, level.layerDepths["foreground_miniboss_body"]);

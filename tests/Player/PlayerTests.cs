@@ -239,9 +239,12 @@ namespace SteelAssaultCs.Tests
             TestGame.Run(() =>
             {
                 var p = Start();
+                int health = p.get<Health>().amt;
                 Target(95, 150, true);
                 Frames(1);
                 Assert.IsType<PlayerHurtState>(p.moveState);
+                // Contact damage 2, halved on the save's default difficulty.
+                Assert.Equal(health - 1, p.get<Health>().amt);
                 Assert.True(p.has<Invulnerable>());
                 Assert.True(p.has<FlashMarker>());
                 Assert.False(p.has<ControlMarker>());
@@ -259,7 +262,7 @@ namespace SteelAssaultCs.Tests
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
-        public void Hit_AtZeroHealthKillsOnlyWhenCanDie(bool canDie)
+        public void Hit_ToZeroHealthKillsOnlyWhenCanDie(bool canDie)
         {
             TestGame.Run(() =>
             {
@@ -268,7 +271,7 @@ namespace SteelAssaultCs.Tests
                 try
                 {
                     var p = Start();
-                    p.get<Health>().amt = 0;
+                    p.get<Health>().amt = 1;
                     Target(95, 150, true);
                     Frames(1);
                     if (!canDie)

@@ -15,7 +15,7 @@ namespace SteelAssaultCs.Tests
         /// <summary>
         /// The area whose level file the tests replace; it has no file of its own.
         /// </summary>
-        private const Level.Area AREA = Level.Area.TUTORIAL;
+        private const Level.Area AREA = Level.Area.DC_STREETS_1;
 
         /// <summary>
         /// Makes levelJson the current level: old objects deleted, a new camera bounded to it.
