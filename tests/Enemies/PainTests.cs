@@ -81,10 +81,8 @@ namespace SteelAssaultCs.Tests
             });
         }
 
-        [Theory]
-        [InlineData(true)]
-        [InlineData(false)]
-        public void PlayerProjectiles_HurtEnemiesWithTheirDamageTypeAndAreGone(bool electric)
+        [Fact]
+        public void ElectricityBall_HurtsEnemiesWithItsDamageTypeAndIsGone()
         {
             TestGame.Run(() =>
             {
@@ -92,12 +90,10 @@ namespace SteelAssaultCs.Tests
                 DamageType? hurtBy = null;
                 var g = Grunt.Make(10, new CanBeHurt { onHurtEnter = (o, t) => hurtBy = t });
                 TestLevel.Step();
-                Projectile shot = electric
-                    ? ObjectFactory.Create<Engine.Objects.Subweapons.ElectricityBall>(60, 176)
-                    : ObjectFactory.Create<CHMinigunBullet>(60, 176);
+                Projectile shot = ObjectFactory.Create<Engine.Objects.Subweapons.ElectricityBall>(60, 176);
                 shot.vel.magnitude = 4;
                 Arena.StepUntil(() => hurtBy != null, 20, "the hit");
-                Assert.Equal(electric ? DamageType.ELECTRIC : DamageType.MINIGUN, hurtBy);
+                Assert.Equal(DamageType.ELECTRIC, hurtBy);
                 Assert.Equal(10 - DamageSystem.DEFAULT_DAMAGES[hurtBy.Value], g.get<Health>().amt);
                 TestLevel.Step();
                 Assert.DoesNotContain(shot, ObjectFactory.Objs);

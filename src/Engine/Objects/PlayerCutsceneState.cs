@@ -1,15 +1,10 @@
 namespace SteelAssaultCs.Engine.Objects
 {
     /// <summary>
-    /// Held by a scene: the player stands where it is and the scene sets its animations
-    /// (PlayerAnimationHandler leaves them alone). Only the scene leaves it.
+    /// Held by a scene, as PlayerAnimationHandler names it (it leaves the animations alone). Nothing
+    /// in the game enters it.
     /// </summary>
     class PlayerCutsceneState : PlayerBaseState
     {
-        public override State<Player> update(Player obj)
-        {
-            obj.vel.hspeed = 0;
-            return null;
-        }
     }
 }

@@ -1,15 +1,10 @@
 namespace SteelAssaultCs.Engine.Objects
 {
     /// <summary>
-    /// Manning a minigun: the player stays put and cannot punch or whip (PlayerNoAttack checks
-    /// this state). Only the event that mounts the gun leaves it.
+    /// Manning a minigun, as PlayerNoAttack names it (no punch or whip in it). Nothing in the game
+    /// enters it.
     /// </summary>
     class PlayerMinigunState : PlayerBaseState
     {
-        public override State<Player> update(Player obj)
-        {
-            obj.vel.hspeed = 0;
-            return null;
-        }
     }
 }
