@@ -102,12 +102,10 @@ namespace SteelAssaultCs.Tests
             });
         }
 
-        static AssemblyBotPart Part(int x, bool head)
-        {
-            var part = (AssemblyBotPart)Place("assemblyBotPart", x, 100);
-            part.head = head;
-            return part;
-        }
+        // A part as a level places it: the head has a "head" attribute.
+        static AssemblyBotPart Part(int x, bool head) =>
+            (AssemblyBotPart)ObjectFactory.Create("assemblyBotPart", x, 100,
+                head ? new Dictionary<string, string> { { "head", "" } } : new Dictionary<string, string>(), true);
 
         // Water from y 180 across the level; the player stands on a ledge at the left.
         static void WaterLevel()
@@ -124,6 +122,7 @@ namespace SteelAssaultCs.Tests
             {
                 WaterLevel();
                 var parts = new[] { Part(150, true), Part(220, false) };
+                Assert.Equal(new[] { true, false }, parts.Select(x => x.head));
                 Arena.StepUntil(() => parts.All(x => x.settledInPlace()), 700, "the parts settling");
                 Assert.All(parts, x =>
                 {
@@ -153,6 +152,7 @@ namespace SteelAssaultCs.Tests
                 Assert.Same(bot, first.parentBot);
                 Arena.StepUntil(() => bot.otherPart != null, 1500, "the second part");
                 Assert.NotEqual(first.head, bot.otherPart.head);
+                Assert.Same(bot, bot.otherPart.parentBot);  // both parts spin on the claw
 
                 Arena.StepUntil(() => bot.attachedBot != null, 200, "the build");
                 Assert.Equal("idle_holding", bot.anim.curr());
@@ -164,7 +164,13 @@ namespace SteelAssaultCs.Tests
                 var claw = bot.pos + bot.getClawOffset();
                 Assert.Equal(claw.x, robot.GetCenter().x, 0);
 
-                robot.add<DeleteFlag>();
+                // The player's punches kill the robot; once it is gone its constructor starts over.
+                Arena.StepUntil(() =>
+                {
+                    if (!robot.has<IsHurt>()) ObjectFactory.Create<Punch>(robot.GetCenter());
+                    return robot.has<IsDying>();
+                }, 200, "the robot dying");
+                Arena.StepUntil(() => !ObjectFactory.Objs.Contains(robot), 100, "the robot gone");
                 TestLevel.Step(100);
                 Assert.Equal("idle", bot.anim.curr());
                 Assert.Single(ObjectFactory.Objs.OfType<AlertIcon>(), a => a.parent == bot);

@@ -333,6 +333,9 @@ namespace SteelAssaultCs.Engine.Objects.Enemies.AssemblyLine
 
             state = new Idle();
 
+            // A placement with a "head" attribute is the head; any other part is the legs.
+            head = attributes.ContainsKey("head");
+
             dir = (ObjectUtil.GetCenter(this).x > ObjectUtil.GetPlayerCtr().x) ? Direction.LEFT : Direction.RIGHT;
 
             // Turns the spawn position into the sprite origin point, matching how pickup and float

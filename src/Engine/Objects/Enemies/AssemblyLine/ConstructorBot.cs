@@ -190,6 +190,7 @@ namespace SteelAssaultCs.Engine.Objects.Enemies.AssemblyLine
 					nextState = new Construct(),
 					exitCode = (o, s) =>
 					{
+						otherPart.attachTo(o);
 						o.otherPart = otherPart;
 					},
 				};
