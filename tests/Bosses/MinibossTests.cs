@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using SteelAssaultCs.Controls;
 using SteelAssaultCs.Engine;
 using SteelAssaultCs.Engine.Components;
 using SteelAssaultCs.Engine.Markers;
@@ -11,6 +12,7 @@ using SteelAssaultCs.Engine.Objects.Effects;
 using SteelAssaultCs.Engine.Objects.Minibosses.MastodonRiver;
 using SteelAssaultCs.Engine.Objects.Minibosses.MechaAgni;
 using SteelAssaultCs.Engine.Objects.Minibosses.MechaAgni2;
+using SteelAssaultCs.Engine.Objects.Platforms;
 using SteelAssaultCs.Engine.Objects.Projectiles;
 using SteelAssaultCs.Engine.Systems;
 using SteelAssaultCs.Geometry;
@@ -86,20 +88,40 @@ namespace SteelAssaultCs.Tests
             });
         }
 
+        /// <summary>
+        /// Punches the head (as DamageSystem sees the player's punch) until done() holds.
+        /// </summary>
+        static void PunchUntil(MRHead head, Func<bool> done, string what) =>
+            Scene.StepUntil(() =>
+            {
+                if (!head.has<IsHurt>()) ObjectFactory.Create<Punch>(head.pos + new Position(16, 16));
+                return done();
+            }, 200, what);
+
+        // The player stands on a branch that floats down a river toward the mastodon's hazard.
+        const string RIVER = "waterEffect 0 180", BRANCH = "potomacBranch 150 176 width=224 height=8", RIDER = "player 200 144";
+
         [Fact]
-        public void MastodonRisesFromTheRiverBitesAndSinksWhenBeaten()
+        public void MastodonRisesFromTheRiverBitesSubmergesResurfacesAndSinksWhenBeaten()
         {
             TestGame.Run(() =>
             {
                 try
                 {
-                    Scene.Load(4000, "player 900 150", "waterEffect 0 170 width=4000", "mastodonRiverHazard 1000 100");
-                    // The hazard starts nothing while the camera is still near the river's start.
-                    GameManager.Camera.target.x = 740;
-                    GameManager.Camera.snapToTarget();
-                    TestLevel.Step(10);
-                    MastodonRiverHazard.mainBranch = ObjectFactory.Create<InvisibleMarker>(1010, 100);
-                    Scene.StepUntil(() => Scene.One<MRBase>() != null, 5, "the mastodon appearing");
+                    Scene.Load(4000, RIVER, BRANCH, RIDER, "mastodonRiverHazard 1000 100");
+                    TestLevel.Step();
+                    var branch = Scene.One<PotomacBranch>();
+                    Assert.Same(branch, MastodonRiverHazard.mainBranch);
+                    Player p = Scene.One<Player>();
+                    TestLevel.Step(30);
+                    double riderX = p.x, branchX = branch.x;
+                    TestLevel.Step(60);
+                    Assert.Equal(branch.x - branchX, p.x - riderX, 3);   // carried along
+                    Assert.True(branch.x > branchX + 59);
+
+                    Scene.StepUntil(() => Scene.One<MRBase>() != null, 900, "the mastodon appearing");
+                    Assert.True(branch.x > 1000);
+                    Assert.Equal(Camera.Mode.FREE, GameManager.Camera.mode);
                     MRBase body = Scene.One<MRBase>();
                     TestLevel.Step(2);
                     MRHead head = body.head;
@@ -112,20 +134,47 @@ namespace SteelAssaultCs.Tests
                     TestLevel.Step(45);
                     Assert.Equal(body.y + MRHead.OFFSET.y, head.y, 3);   // the head is out of the water
 
-                    Player p = Scene.One<Player>();
-                    p.pos.Copy(head.pos + new Position(24, 20) - (ObjectUtil.GetPlayerCtr() - p.pos));
-                    TestLevel.Step();
-                    Assert.IsType<PlayerHurtState>(p.moveState);
+                    // The player walks along the branch into the head's bite.
+                    Arena.StepUntil(() => p.moveState is PlayerHurtState, 200, "the bite", Controller.RIGHT);
+                    Input.Update(new Microsoft.Xna.Framework.Input.KeyboardState(), default);
 
-                    int health = head.health.amt;
-                    ObjectFactory.Create<Punch>(head.pos + new Position(16, 16));
+                    PunchUntil(head, () => body.vel.vspeed > 0.25, "the body submerging");
+                    Assert.Equal(8, head.health.amt);
+                    double surfaceY = body.y;
+                    Scene.StepUntil(() => GameManager.Camera.mode == Camera.Mode.MANUAL, 130, "the camera handed back");
+                    Assert.InRange(body.y - surfaceY, 59, 60);
+
+                    Scene.StepUntil(() => branch.x > 2440, 1500, "the branch passing x 2440");
                     TestLevel.Step(2);
-                    Assert.True(head.health.amt < health);
+                    Assert.Equal(Camera.Mode.FREE, GameManager.Camera.mode);
+                    Scene.StepUntil(() => body.y <= surfaceY, 130, "the resurfacing");
+                    Assert.True(GameManager.Camera.onscreen(head, 0));
 
-                    head.health.amt = 0;
+                    PunchUntil(head, () => head.has<IsDying>(), "the head beaten");
                     Scene.StepUntil(() => Scene.All<Explosion>().Any(), 20, "explosions as it sinks");
                     Assert.False(head.has<CanHurtPlayer>());
                     Scene.StepUntil(() => Scene.One<MRBase>() == null && Scene.One<MRHead>() == null, 140, "the mastodon gone");
+                }
+                finally
+                {
+                    MastodonRiverHazard.mainBranch = null;
+                }
+            });
+        }
+
+        [Fact]
+        public void MastodonRiverHazard_PassedNearTheRiversStart_CallsTheFightOff()
+        {
+            TestGame.Run(() =>
+            {
+                try
+                {
+                    Scene.Load(4000, RIVER, BRANCH, RIDER, "mastodonRiverHazard 300 100");
+                    TestLevel.Step();
+                    Assert.NotNull(MastodonRiverHazard.mainBranch);
+                    Scene.StepUntil(() => MastodonRiverHazard.mainBranch == null, 200, "the fight called off");
+                    TestLevel.Step(600);
+                    Assert.Null(Scene.One<MRBase>());
                 }
                 finally
                 {

@@ -3,7 +3,6 @@ namespace SteelAssaultCs.Engine.Objects.Platforms {
     class Bridge : GameObject { }
     class ConveyorBelt : GameObject { }
     class PBBoat : GameObject { }
-    class PotomacBranch : GameObject { }
     class TestMovPlat : GameObject { }
     class TSMovPlat : GameObject { }
     class WaterfallRock : GameObject { }

@@ -8,8 +8,8 @@ namespace SteelAssaultCs.Engine.Objects.Minibosses.MastodonRiver
 {
     /// <summary>
     /// The river mastodon's head: it rides at the front of its body, lifts out of the water at the
-    /// body's headSpeed, hurts the player on contact, and is the part the player can hurt; when its
-    /// health runs out the body sinks.
+    /// body's headSpeed, hurts the player on contact, and is the part the player can hurt; at half
+    /// its health the body submerges, and when its health runs out the body sinks.
     /// </summary>
     class MRHead : GameObject
     {
@@ -24,15 +24,19 @@ namespace SteelAssaultCs.Engine.Objects.Minibosses.MastodonRiver
         /// </summary>
         private const int LOWERED = 40;
 
+        private const int MAX_HEALTH = 16;
+
         [Component]
         public readonly CollisionBox collisionBox = new CollisionBox(4, 6, 40, 30);
 
         [Component]
-        public readonly Health health = new Health(16);
+        public readonly Health health = new Health(MAX_HEALTH);
 
         public MRBase baseObj;
 
         private double lowered = LOWERED;
+
+        private bool submerged;
 
         public override void init()
         {
@@ -73,6 +77,12 @@ namespace SteelAssaultCs.Engine.Objects.Minibosses.MastodonRiver
                 add(new IsDying());
                 remove<CanHurtPlayer>();
                 baseObj.sink();
+            }
+            else if (!submerged && health.amt > 0 && health.amt <= MAX_HEALTH / 2)
+            {
+                // Half its health gone, the body goes under until the hazard resurfaces it.
+                submerged = true;
+                baseObj.submerge();
             }
 
             // headSpeed is 0 until the body has risen, so the head stays under water until then.
