@@ -13,7 +13,8 @@ namespace SteelAssaultCs.Engine.Objects.Platforms
     class PotomacBranch : GameObject
     {
         /// <summary>
-        /// Between the hazard's camera scroll of 1 pixel a frame and its catch-up speed of 2.
+        /// The hazard's camera scroll and the mastodon's swimming speed, so that the branch, the
+        /// view and the mastodon keep pace (the camera catches up at 2 while it trails).
         /// </summary>
         private const double SPEED = 1;
 
