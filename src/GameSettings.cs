@@ -112,12 +112,11 @@ namespace SteelAssaultCs {
                 if (value.ContainsKey(Controller.DOWN)) cntJoy = (value[Controller.DOWN] / 10) % 10;
                 if (value.ContainsKey(Controller.LEFT)) cntJoy = (value[Controller.LEFT] / 10) % 10;
                 if (value.ContainsKey(Controller.RIGHT)) cntJoy = (value[Controller.RIGHT] / 10) % 10;
-                // Button values are stored as given, without removing the 600 offset that the
-                // getter adds.
-                if (value.ContainsKey(Controller.A)) cntA = value[Controller.A];
-                if (value.ContainsKey(Controller.B)) cntB = value[Controller.B];
-                if (value.ContainsKey(Controller.C)) cntC = value[Controller.C];
-                if (value.ContainsKey(Controller.START)) cntStart = value[Controller.START];
+                // Button values lose the 600 offset that the getter adds.
+                if (value.ContainsKey(Controller.A)) cntA = value[Controller.A] - 600;
+                if (value.ContainsKey(Controller.B)) cntB = value[Controller.B] - 600;
+                if (value.ContainsKey(Controller.C)) cntC = value[Controller.C] - 600;
+                if (value.ContainsKey(Controller.START)) cntStart = value[Controller.START] - 600;
             }
         }
 
@@ -205,8 +204,7 @@ namespace SteelAssaultCs {
                 // Run a bunch of checks to see if the value exists and is is a type we recognize
                 Variant value;
                 if (deserialized.TryGetValue(fieldName, out value)) {
-                    // Fields of other types, such as btnPrompts, are skipped here, so they keep
-                    // their defaults on load.
+                    // Fields of other types are skipped here, so they keep their defaults on load.
                     if (field.FieldType == typeof(int))
                         field.SetValue(settings, (int)value);
                     else if (field.FieldType == typeof(string))
@@ -217,6 +215,8 @@ namespace SteelAssaultCs {
                         field.SetValue(settings, (bool)value);
                     else if (field.FieldType == typeof(DiscreteScale))
                         field.SetValue(settings, (DiscreteScale)(int)value);
+                    else if (field.FieldType == typeof(PromptType))
+                        field.SetValue(settings, (PromptType)(int)value);
                 }
             }
 

@@ -40,18 +40,18 @@ namespace SteelAssaultCs.Engine
       return this.GetEnumerator();
     }
 
-    private int position = 0;
+    private int position = -1;
 
     public bool MoveNext()
     {
-      // position is advanced before the check, so the first MoveNext after Reset lands on index 1.
+      // position is advanced before the check, so the first MoveNext after Reset lands on index 0.
       position += 1;
       return position < this.backing.Count;
     }
 
     public void Reset()
     {
-      this.position = 0;
+      this.position = -1;
     }
 
     public object Current { get => this.backing[position]; }

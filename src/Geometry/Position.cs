@@ -236,11 +236,9 @@ namespace SteelAssaultCs.Geometry
 			// velocity is a point offset from start, not a bare direction vector.
 			Position velocity = start + fromAngleDeg(angleToTarget) * magnitude;
 
-			// Clamps to the target when the step would carry past it. For example, start (0,0),
-			// target (3,0) and magnitude 5 would land at (5,0), which is 2 from the target, less
-			// than 3, so no clamp happens here. The check only triggers when the moved point ends
-			// up farther from the target than start was.
-			if (velocity.distanceTo(target) > distToTarget)
+			// Clamps to the target when the step would reach or carry past it. For example, start
+			// (0,0), target (3,0) and magnitude 5 gives (3,0), not (5,0).
+			if (magnitude >= distToTarget)
 			{
 				velocity.Copy(target);
 			}
@@ -294,9 +292,8 @@ namespace SteelAssaultCs.Geometry
         {
             Position beginOnLine = this.projectOntoLine(l);
             Position parallel = l.parallelDir();
-            // Only a small positive y counts as horizontal. Negative parallel.y also returns NaN,
-            // so the result depends on how the line is oriented.
-            if (parallel.y < 0.00001)
+            // A parallel.y near zero, of either sign, means the line is horizontal.
+            if (Math.Abs(parallel.y) < 0.00001)
             {
                 return Double.NaN;  //Line is horizontal, no intersection will occur
             }
@@ -320,9 +317,8 @@ namespace SteelAssaultCs.Geometry
         {
             Position beginOnLine = this.projectOntoLine(l);
             Position parallel = l.parallelDir();
-            // Same as horizDistance: any parallel.x below the threshold, including negative
-            // values, returns NaN.
-            if (parallel.x < 0.00001)
+            // Same as horizDistance: a parallel.x near zero, of either sign, means a vertical line.
+            if (Math.Abs(parallel.x) < 0.00001)
             {
                 return Double.NaN;  //Line is vertical, no intersection will occur
             }

@@ -114,8 +114,8 @@ namespace SteelAssaultCs.Geometry
             for (int i = 0; i < collList.Count; i++)
             {
                 var c = collList[i];
-                // INVISIBLE_SOLID is always skipped, even when useInvisibles is true.
-                if (c.typ == Collideable.Type.INVISIBLE_SOLID)
+                // INVISIBLE_SOLID is skipped unless useInvisibles is true.
+                if (!useInvisibles && c.typ == Collideable.Type.INVISIBLE_SOLID)
                 {
                     continue;
                 }

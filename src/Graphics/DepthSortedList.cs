@@ -52,8 +52,7 @@ namespace SteelAssaultCs.Graphics
         }
 
         /// <summary>
-        /// Linear scan by Equals; only the first matching entry is removed, and count is left as it
-        /// was.
+        /// Linear scan by Equals; only the first matching entry is removed.
         /// </summary>
         public bool Remove(DrawCall item)
         {
@@ -78,11 +77,11 @@ namespace SteelAssaultCs.Graphics
 
         private int count;
         /// <summary>
-        /// Counts adds since the last Clear, not the entries currently held.
+        /// The entries currently held.
         /// </summary>
         public int Count
         {
-            get { return count; }
+            get { return backing.Count; }
         }
 
         public bool IsReadOnly

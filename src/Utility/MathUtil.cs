@@ -66,6 +66,7 @@ namespace SteelAssaultCs.Utility {
             double turn_diff = Math.Abs(curr - target);
 
             if (turn_diff > 180) {  // Target more easily approached from other end
+                if (360 - turn_diff <= turnSpd) return target;
                 return ClampAngleDeg(curr < target ? curr - turnSpd : curr + turnSpd);
             } else if (turn_diff <= turnSpd) {   // Target easily within reach
                 return target;

@@ -178,5 +178,23 @@ namespace SteelAssaultCs.Tests
                 Arena.StepUntil(() => bot.anim.curr() == "pick_up", 900, "the next pick-up");
             });
         }
+
+        [Fact]
+        public void ConstructorBot_DestroyedDuringTheBuild_DropsBothPartsBackIntoTheWater()
+        {
+            TestGame.Run(() =>
+            {
+                WaterLevel();
+                var parts = new[] { Part(150, true), Part(220, false) };
+                var bot = (ConstructorBot)Place("constructorBot", 200, -120);
+                Arena.StepUntil(() => bot.anim.curr() == "construct", 3000, "the build");
+                Arena.StepUntil(() =>
+                {
+                    if (!bot.has<IsHurt>() && !bot.has<IsDying>()) ObjectFactory.Create<Punch>(bot.GetCenter());
+                    return bot.has<IsDying>();
+                }, 100, "the constructor dying");
+                Arena.StepUntil(() => parts.All(x => x.onWater()), 300, "the parts floating again");
+            });
+        }
     }
 }

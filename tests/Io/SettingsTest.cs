@@ -21,14 +21,12 @@ namespace SteelAssaultCs.Tests {
 
                 foreach (var field in typeof(GameSettings).GetFields()) {
                     if (field.IsStatic || field.IsLiteral) continue;
-                    if (field.Name == nameof(GameSettings.btnPrompts)) {
-                        // Enums other than DiscreteScale are not read back: the default stays.
-                        Assert.Equal(PromptType.GENERIC_360, loaded.btnPrompts);
-                    } else {
-                        Assert.Equal(field.GetValue(saved), field.GetValue(loaded));
-                    }
+                    Assert.Equal(field.GetValue(saved), field.GetValue(loaded));
                 }
                 Assert.Equal(saved.keyboardControls, loaded.keyboardControls);
+                // Bindings read and assigned back, as a remapping screen does, stay the same.
+                loaded.controllerControls = saved.controllerControls;
+                Assert.Equal(saved.controllerControls, loaded.controllerControls);
             });
         }
 

@@ -161,6 +161,10 @@ namespace SteelAssaultCs.Tests
                 Frames(PlayerSlideState.SLIDE_TIME);
                 Assert.IsType<PlayerGroundState>(p.moveState);
                 Assert.Equal(0, p.vel.hspeed);
+                // Down and A again before the charge is back: refused, and no jump either.
+                Frames(1, Controller.DOWN, Controller.A);
+                Assert.IsNotType<PlayerAirState>(p.moveState);
+                Assert.IsNotType<PlayerSlideState>(p.moveState);
             });
         }
 

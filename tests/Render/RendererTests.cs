@@ -188,6 +188,15 @@ namespace SteelAssaultCs.Tests
             AssertColor(pixels[5 * 320 + 25], 255, 0, 0);
             AssertColor(pixels[5 * 320 + 55], 255, 255, 0);
             AssertColor(pixels[5 * 320 + 45], 0, 255, 0);
+
+            // A removed call leaves the list and its copies.
+            var list = new DepthSortedList();
+            var kept = new RectangleDrawCall { depth = 1 };
+            var removed = new RectangleDrawCall { depth = 2 };
+            list.Add(kept);
+            list.Add(removed);
+            list.Remove(removed);
+            Assert.Equal(new DrawCall[] { kept }, new List<DrawCall>(list));
         }
 
         [Theory]

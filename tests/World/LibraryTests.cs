@@ -27,6 +27,7 @@ namespace SteelAssaultCs.Tests
             Assert.Equal(270, MathUtil.RadToDeg(-Math.PI / 2), 6);
             Assert.Equal(45, MathUtil.QuantizeAngle(40));
             Assert.Equal(355, MathUtil.TurnAngleDeg(350, 10, 5), 6);   // across 0, not back round
+            Assert.Equal(5, MathUtil.TurnAngleDeg(355, 5, 20), 6);     // within reach across 0: no overshoot
             Assert.Equal(-1, MathUtil.QuantizeAngle(double.NaN));
         }
 
@@ -92,6 +93,7 @@ namespace SteelAssaultCs.Tests
         {
             Assert.Equal(270, new Position(0, 0).angleTo(new Position(0, -5)), 6);
             Assert.True(Position.towards(new Position(0, 0), new Position(3, 0), 7) == new Position(3, 0));
+            Assert.True(Position.towards(new Position(0, 0), new Position(3, 0), 5) == new Position(3, 0));
             Assert.True(new Position(1, 1) == new Position(1.00001, 1));
             Assert.False(new Position(1, 1) == null);
         }
@@ -103,10 +105,13 @@ namespace SteelAssaultCs.Tests
             Assert.True(cross.intersects(new Line(0, 10, 10, 0)));
             Assert.False(cross.intersects(new Line(1, 0, 11, 10)));              // parallel
             Assert.True(new Ray(new Position(0, 5), 0).intersects(new Rectangle(10, 0, 10, 10)) == new Position(10, 5));
+            // Distances to a line drawn either way round.
+            Assert.Equal(-10, new Position(0, 5).horizDistance(new Line(10, 10, 10, 0)), 6);
+            Assert.Equal(-10, new Position(5, 0).vertDistance(new Line(10, 10, 0, 10)), 6);
         }
 
         [Fact]
-        public void RaycastFindsTheNearestEdgeSkipsInvisiblesAndMissesToNull()
+        public void RaycastFindsTheNearestEdgeSkipsInvisiblesUnlessAskedAndMissesToNull()
         {
             var near = new Collideable(new Rectangle(50, 0, 10, 100));
             var hidden = new Collideable(new Rectangle(20, 0, 10, 100)) { typ = Collideable.Type.INVISIBLE_SOLID };
@@ -116,6 +121,7 @@ namespace SteelAssaultCs.Tests
             Assert.Same(near, hit.coll);
             Assert.Equal(50, hit.dist, 6);
             Assert.Null(Raycast.execute(new Ray(new Position(0, 50), Math.PI), list));
+            Assert.Same(hidden, Raycast.execute(new Ray(new Position(0, 50), 0), list, true).coll);
         }
 
         [Fact]

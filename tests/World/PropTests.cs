@@ -163,7 +163,11 @@ namespace SteelAssaultCs.Tests
                     Position3D d = p.pos3D - atom.pos3D;
                     Assert.Equal(1, Math.Sqrt(d.x * d.x + d.y * d.y + d.z * d.z), 6);   // on its orbit
                 });
-                Assert.All(Scene.All<Trail3D>(), t => Assert.NotEmpty(t.visibleCalls));
+                Assert.All(Scene.All<Trail3D>(), t =>
+                {
+                    Assert.NotEmpty(t.visibleCalls);
+                    Assert.Contains(t.visibleCalls, c => ((TexturedDrawCall)c).color.a < 128);   // the old end faded
+                });
             });
         }
     }

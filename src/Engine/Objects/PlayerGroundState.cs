@@ -20,8 +20,9 @@ namespace SteelAssaultCs.Engine.Objects
 
             if (canMove(obj))
             {
-                // Jumping needs zero vspeed, so a jump cannot start while still moving vertically.
-                if (Input.IsPressed[Controller.A] && obj.vel.vspeed == 0 && obj.attackState is PlayerNoAttack)
+                // Jumping needs zero vspeed, so a jump cannot start while still moving vertically;
+                // down plus A off a top solid is a slide, which the base refused if it got here.
+                if (Input.IsPressed[Controller.A] && obj.vel.vspeed == 0 && obj.attackState is PlayerNoAttack && !(Input.IsDown[Controller.DOWN] && !flags.onTopSolid))
                 {
                     return new PlayerAirState()
                     {

@@ -134,6 +134,7 @@ namespace SteelAssaultCs.Engine.Objects.AtomTest
                     drawCall.scaleX = spr.scale;
                     drawCall.scaleY = spr.scale;
                     drawCall.depth = renderInfo.depth;
+                    drawCall.color.a = col.a;
 
                     if (renderInfo.visible)
                     {

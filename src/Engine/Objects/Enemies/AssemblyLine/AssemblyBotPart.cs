@@ -79,6 +79,7 @@ namespace SteelAssaultCs.Engine.Objects.Enemies.AssemblyLine
                         obj.get<CanHurtPlayer>().active = true;
                     }
                     obj.add<WaterInteraction>();
+                    obj.add<PhysicsFlags>(new PhysicsFlags { applyGravity = true, checkCollision = true, changePosition = true });
 
                     obj.remove<FlashMarker>();
                     return new Idle();

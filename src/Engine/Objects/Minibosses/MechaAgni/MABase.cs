@@ -347,7 +347,7 @@ namespace SteelAssaultCs.Engine.Objects.Minibosses.MechaAgni
                     {
                         // A new SpitFlame restarts numRepetitions at zero, so the cycle is two
                         // flame volleys, then an arm attack, again.
-                        return new SpitFlame();
+                        return new SpitFlame {sinCtr = sinCtr};
                     }
                 }
 
