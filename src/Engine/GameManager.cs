@@ -54,10 +54,10 @@ namespace SteelAssaultCs.Engine
       bool fade = false;
       initializeState(fade, startLvl);
       Renderer.Init();
-      AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(OnApplicationExit);
+      AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(OnUnhandledException);
     }
 
-    private void OnApplicationExit(object sender, UnhandledExceptionEventArgs e)
+    private void OnUnhandledException(object sender, UnhandledExceptionEventArgs e)
     {
       Trace.WriteLine("unhandled exception");
       Trace.WriteLine(e.ExceptionObject.ToString());

@@ -78,19 +78,19 @@ namespace SteelAssaultCs.Engine
     /// Three cases: a new type is stored in the dictionary; a dictionary-held value is replaced; a
     /// field-backed type has its field written instead.
     /// </summary>
-    public void add(Type T, object obj)
+    public void add(Type type, object obj)
     {
-      if (!this.has(T))
+      if (!this.has(type))
       {
-        this.backing[T] = obj;
+        this.backing[type] = obj;
       }
-      else if (this.backing[T] != null)
+      else if (this.backing[type] != null)
       {
-        this.backing[T] = obj;
+        this.backing[type] = obj;
       }
       else
       {
-        this.staticComponents[T].SetValue(this, obj);
+        this.staticComponents[type].SetValue(this, obj);
       }
       return;
     }
@@ -129,9 +129,9 @@ namespace SteelAssaultCs.Engine
       this.backing.Remove(typeof(T));
     }
 
-    public bool has(Type T)
+    public bool has(Type type)
     {
-      return this.backing.ContainsKey(T);
+      return this.backing.ContainsKey(type);
     }
 
     public bool has<T>()

@@ -45,18 +45,18 @@ namespace SteelAssaultCs.Geometry
         /// </summary>
         public bool intersects(Line line)
         {
-            double denom = (begin.y - line.begin.y) * (line.end.x - line.begin.x) - (begin.x - line.begin.x) * (line.end.y - line.begin.y);
-            double num = (end.x - begin.x) * (line.end.y - line.begin.y) - (end.y - begin.y) * (line.end.x - line.begin.x);
+            double numerator = (begin.y - line.begin.y) * (line.end.x - line.begin.x) - (begin.x - line.begin.x) * (line.end.y - line.begin.y);
+            double denominator = (end.x - begin.x) * (line.end.y - line.begin.y) - (end.y - begin.y) * (line.end.x - line.begin.x);
 
             // Near-parallel or degenerate segments count as not crossing, even when they overlap.
-            if (Math.Abs(num) < 0.01) {
+            if (Math.Abs(denominator) < 0.01) {
                 return false;
             }
 
-            double a = denom / num;
+            double a = numerator / denominator;
 
-            denom = (begin.y - line.begin.y) * (end.x - begin.x) - (begin.x - line.begin.x) * (end.y - begin.y);
-            double b = denom / num;
+            numerator = (begin.y - line.begin.y) * (end.x - begin.x) - (begin.x - line.begin.x) * (end.y - begin.y);
+            double b = numerator / denominator;
 
             if ((a < 0) || (a > 1) || (b < 0) || (b > 1)) {
                 return false;
@@ -91,9 +91,7 @@ namespace SteelAssaultCs.Geometry
                 return null;
             }
 
-            Position vec = end - begin;
-            Position ret = vec.normalized();
-            return ret;
+            return (end - begin).normalized();
         }
 
         public Position perpendicularDir()

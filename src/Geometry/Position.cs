@@ -233,17 +233,16 @@ namespace SteelAssaultCs.Geometry
 		{
 			double angleToTarget = start.angleTo(target);
 			double distToTarget = start.distanceTo(target);
-			// velocity is a point offset from start, not a bare direction vector.
-			Position velocity = start + fromAngleDeg(angleToTarget) * magnitude;
+			Position next = start + fromAngleDeg(angleToTarget) * magnitude;
 
 			// Clamps to the target when the step would reach or carry past it. For example, start
 			// (0,0), target (3,0) and magnitude 5 gives (3,0), not (5,0).
 			if (magnitude >= distToTarget)
 			{
-				velocity.Copy(target);
+				next.Copy(target);
 			}
 
-			return velocity;
+			return next;
 		}
 
 		//Rotates the position around the origin by the given angle and returns the new position

@@ -77,19 +77,19 @@ namespace SteelAssaultCs.Engine.Objects
                     // Fires with Int32.MaxValue as the argument; the angle the zipline keeps is
                     // read from origAngle elsewhere.
                     obj.get<Zipline>().fire(Int32.MaxValue);
-                    bool delay = false;
+                    bool doubleJump = false;
 
                     PlayerAirState state = obj.moveState as PlayerAirState;
                     if (state != null)
                     {
                         // Carries the used double jump over, so firing a zipline cannot refresh
                         // it.
-                        delay = state.doubleJump;
+                        doubleJump = state.doubleJump;
                     }
 
                     return new PlayerFiringZiplineState()
                     {
-                        doubleJump = delay
+                        doubleJump = doubleJump
                     };
                 }
                 else

@@ -17,12 +17,12 @@ namespace SteelAssaultCs.Engine.Systems
         
         public static readonly Dictionary<DamageType, int> DEFAULT_DAMAGES = new Dictionary<DamageType, int>
         {
-            {DamageType.PUNCH, PIT_DAMAGE},
-            {DamageType.WHIP, PIT_DAMAGE},
+            {DamageType.PUNCH, 2},
+            {DamageType.WHIP, 2},
             {DamageType.SUBWEAPON, 4},
-            {DamageType.EXPLOSION, PIT_DAMAGE},
+            {DamageType.EXPLOSION, 2},
             {DamageType.ELECTRIC, 4},
-            {DamageType.MINIGUN, PIT_DAMAGE}
+            {DamageType.MINIGUN, 2}
         };
 
         private static int deflectCtr = 0;
@@ -165,11 +165,11 @@ namespace SteelAssaultCs.Engine.Systems
                     else
                     {
                         // The fallback is never used, since HasValue was checked just above.
-                        DamageType damange = damageType ?? DamageType.PUNCH;
+                        DamageType damage = damageType ?? DamageType.PUNCH;
 
-                        if (!marker.damageToIgnore.Contains(damange))
+                        if (!marker.damageToIgnore.Contains(damage))
                         {
-                            marker.dmgBhv.Execute(obj, marker, damange);
+                            marker.dmgBhv.Execute(obj, marker, damage);
                         }
                     }
                 }

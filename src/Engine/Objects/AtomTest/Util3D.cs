@@ -21,29 +21,28 @@ namespace SteelAssaultCs.Engine.Objects.AtomTest
             double yrot = MathUtil.DegToRad(rot.yrot);
             double zrot = MathUtil.DegToRad(rot.zrot);
 
-            // The local names are swapped: cosx and sinx hold yrot, while cosy and siny hold xrot.
-            double cosx = Math.Cos(yrot);
-            double sinx = Math.Sin(yrot);
+            double cosy = Math.Cos(yrot);
+            double siny = Math.Sin(yrot);
 
-            double cosy = Math.Cos(xrot);
-            double siny = Math.Sin(xrot);
+            double cosx = Math.Cos(xrot);
+            double sinx = Math.Sin(xrot);
 
             double cosz = Math.Cos(zrot);
             double sinz = Math.Sin(zrot);
 
             // Rotation matrix built from yrot about z, then xrot about y, then zrot about x. Row i
             // multiplied by the offset gives the rotated component i.
-            double m00 = cosx * cosy;
-            double m01 = cosx * siny * sinz - sinx * cosz;
-            double m02 = cosx * siny * cosz + sinx * sinz;
+            double m00 = cosy * cosx;
+            double m01 = cosy * sinx * sinz - siny * cosz;
+            double m02 = cosy * sinx * cosz + siny * sinz;
 
-            double m10 = sinx * cosy;
-            double m11 = sinx * siny * sinz + cosx * cosz;
-            double m12 = sinx * siny * cosz - cosx * sinz;
+            double m10 = siny * cosx;
+            double m11 = siny * sinx * sinz + cosy * cosz;
+            double m12 = siny * sinx * cosz - cosy * sinz;
 
-            double m20 = -siny;
-            double m21 = cosy * sinz;
-            double m22 = cosy * cosz;
+            double m20 = -sinx;
+            double m21 = cosx * sinz;
+            double m22 = cosx * cosz;
 
             double x = m00 * translated.x + m01 * translated.y + m02 * translated.z;
             double y = m10 * translated.x + m11 * translated.y + m12 * translated.z;

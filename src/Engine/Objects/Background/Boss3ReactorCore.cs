@@ -37,17 +37,17 @@ namespace SteelAssaultCs.Engine.Objects.Background {
             ret.Add(dc);
 
             // Copies the main call. The changes below affect only the reflection.
-            TexturedDrawCall bg = new TexturedDrawCall(dc);
-            bg.flipY = true;
-            bg.pos.y = 162;
+            TexturedDrawCall reflection = new TexturedDrawCall(dc);
+            reflection.flipY = true;
+            reflection.pos.y = 162;
             // The reflection reads from 144 px further down the texture rather than the same
             // rectangle.
-            bg.area.y += 144;
-            bg.depth = 29980;
+            reflection.area.y += 144;
+            reflection.depth = 29980;
             // Half alpha on top of additive blending keeps the reflection faint.
-            bg.color = new RgbColor(255, 255, 255, 127);
-            bg.blendMode = GfxBlendMode.ADD;
-            ret.Add(bg);
+            reflection.color = new RgbColor(255, 255, 255, 127);
+            reflection.blendMode = GfxBlendMode.ADD;
+            ret.Add(reflection);
         }
     }
 }

@@ -159,8 +159,8 @@ namespace SteelAssaultCs.Engine.Objects.Enemies {
 
             // One time in three (Next(0, 3) returns 0, 1 or 2) it leaps upward at -4; otherwise it
             // just drops.
-            var rng = Game.RNG.Next(0, 3) == 0;
-            if (rng) {
+            var leapUp = Game.RNG.Next(0, 3) == 0;
+            if (leapUp) {
               obj.vel.vspeed = -4;
             }
             else {

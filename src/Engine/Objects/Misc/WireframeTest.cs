@@ -167,9 +167,9 @@ namespace SteelAssaultCs.Engine.Objects.Misc {
 			// The lower slice is pushed below the close-up. Its source row advances by the same
 			// distance, so the figure only gets hidden and never stretches.
 			if (taroFrontLower.y < taroClose.y + taroClose.height) {
-				var diff = taroFrontLower.y;
+				var oldY = taroFrontLower.y;
 				taroFrontLower.y = taroClose.y + taroClose.height;
-				taroFrontLower.area.y += taroFrontLower.y - diff;
+				taroFrontLower.area.y += taroFrontLower.y - oldY;
 			}
 
 			if (lineAmt > 0.01) {

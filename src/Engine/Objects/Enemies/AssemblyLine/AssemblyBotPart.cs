@@ -89,7 +89,7 @@ namespace SteelAssaultCs.Engine.Objects.Enemies.AssemblyLine
                 // The offset uses the previous frame's angle and magnitude, so the first frame
                 // after entering places the part exactly on the reference point (magnitude starts
                 // at 0).
-                Position q = Position.fromAngleDeg(angle) * magnitude;
+                Position orbitOffset = Position.fromAngleDeg(angle) * magnitude;
                 angle += 6;
 
                 // Magnitude swings between -32 and 32 with a period of about 126 frames (2π·20),
@@ -98,7 +98,7 @@ namespace SteelAssaultCs.Engine.Objects.Enemies.AssemblyLine
                 magnitude = Math.Sin(ctr / 20.0) * 32;
                 ++ctr;
 
-                obj.pos.Copy(referencePos + q);
+                obj.pos.Copy(referencePos + orbitOffset);
                 // The orbit centre drifts up 0.4 pixels per frame, so a long throw carries the
                 // part steadily upward.
                 referencePos.y -= 0.4;

@@ -44,12 +44,12 @@ namespace SteelAssaultCs.Engine.Objects.Enemies.AssemblyLine
 		//specify null for any part
 		public AssemblyBotPart choosePart(bool? head)
 		{
-			AssemblyBotPart assibotPart = null;
-			Position indxBotCtr = ObjectUtil.GetCenter(this);
+			AssemblyBotPart closestPart = null;
+			Position botCtr = ObjectUtil.GetCenter(this);
 
 			// Parts farther than this distance are never chosen; null comes back when nothing
 			// settled is in range.
-			double okVal = 1e6;
+			double closestDist = 1e6;
 
 			List<AssemblyBotPart> parts = ObjectFactory.Objs.OfType<AssemblyBotPart>();
 
@@ -61,18 +61,18 @@ namespace SteelAssaultCs.Engine.Objects.Enemies.AssemblyLine
 					if(head == null || head.Equals(part.head))
 					{
 						Position partCtr = ObjectUtil.GetCenter(part);
-						double dist = indxBotCtr.distanceTo(partCtr);
+						double dist = botCtr.distanceTo(partCtr);
 
-						if(dist < okVal)
+						if(dist < closestDist)
 						{
-							okVal = dist;
-							assibotPart = part;
+							closestDist = dist;
+							closestPart = part;
 						}
 					}
 				}
 			}
 
-			return assibotPart;
+			return closestPart;
 		}
 
 		#region STATES
