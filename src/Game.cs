@@ -231,7 +231,7 @@ namespace SteelAssaultCs {
             SpriteBatch.Draw(Backbuffer[CurrentBackbuffer],
                 BufferLocation,
                 null,
-                new Color((int)fade.r, (int)fade.g, (int)fade.b, (int)fade.a),
+                new Color(fade.r, fade.g, fade.b, fade.a),
                 0,
                 BufferOrigin,
                 BufferScale * (float)Engine.GameManager.Camera.zoom,

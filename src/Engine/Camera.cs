@@ -140,15 +140,13 @@ namespace SteelAssaultCs.Engine
 
             if(screenshakeFlag)
             {
-                int xshake;
                 int amt = (int)Math.Round(shakeAmt);
 
                 if(amt > 0)
                 {
                     // Picks an x offset in [-amt, amt-1], e.g. amt 3 gives -3..2. The amt > 0
                     // guard keeps the modulo from dividing by zero.
-                    xshake = Game.RNG.Next() % (amt * 2) - amt;
-                    screenshakeOffset.x = xshake;
+                    screenshakeOffset.x = Game.RNG.Next() % (amt * 2) - amt;
                 }
 
                 // Shake lasts about amt/decay frames, e.g. LARGE with SLOW runs 4/0.05 = 80

@@ -50,9 +50,7 @@ namespace SteelAssaultCs.Engine
     public void init()
     {
       // The game always begins on START_LEVEL without a fade.
-      Level.Area startLvl = START_LEVEL;
-      bool fade = false;
-      initializeState(fade, startLvl);
+      initializeState(false, START_LEVEL);
       Renderer.Init();
       AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(OnUnhandledException);
     }

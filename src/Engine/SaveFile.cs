@@ -145,9 +145,8 @@ namespace SteelAssaultCs.Engine {
 			try {
 				using (var reader = File.OpenText(path)) {
 					// assume this always has at least one object at top (and that first is obj)
-					var temp = JSON.Load(reader.ReadToEnd());
 					// Any read or parse failure is logged and returns null instead of throwing.
-					return temp.Make<SaveFile>();
+					return JSON.Load(reader.ReadToEnd()).Make<SaveFile>();
 				}
 			} catch (Exception e) {
 				System.Diagnostics.Trace.WriteLine("Couldn't deserialize " + path);

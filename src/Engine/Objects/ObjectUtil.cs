@@ -182,8 +182,7 @@ namespace SteelAssaultCs.Engine.Objects
                 pos = obj.pos + GetCollisionBox(obj).bottomLeft;
             }
 
-            var angle = 90.0;
-            var ray = new Ray(pos, MathUtil.DegToRad(angle));
+            var ray = new Ray(pos, MathUtil.DegToRad(90.0));
             // The downward cast measures the drop below the leading foot; no hit at all, or ground
             // more than 24 units down, counts as an edge.
             var res = Raycast.execute(ray, GameManager.GetCollideables(), false, wiggle);

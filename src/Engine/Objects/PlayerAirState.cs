@@ -60,7 +60,7 @@ namespace SteelAssaultCs.Engine.Objects
 
             // Landing is ignored on the first air frame so a jump cannot re-land the same frame it
             // starts.
-            if ((bool)flags.floorCollision && counter >= 2)
+            if (flags.floorCollision && counter >= 2)
             {
                 if (!obj.anim.curr().Contains("whip"))
                 {
@@ -148,9 +148,8 @@ namespace SteelAssaultCs.Engine.Objects
 
             if (jumping)
             {
-                double vspeed = obj.vel.vspeed;
                 // Only raises upward speed to the jump height; a faster upward launch is kept.
-                if (vspeed > -P_JUMPHEIGHT)
+                if (obj.vel.vspeed > -P_JUMPHEIGHT)
                 {
                     obj.vel.vspeed = -P_JUMPHEIGHT;
                 }

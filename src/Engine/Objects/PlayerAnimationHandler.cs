@@ -41,7 +41,6 @@ namespace SteelAssaultCs.Engine.Objects
             // replace the attack one.
             if (obj.attackState is PlayerAttack)
             {
-                PlayerAttack attack = (PlayerAttack)obj.attackState;
                 // The charge whip sets its own animation on entry from the held direction, so it
                 // is left alone here.
                 if (!(obj.attackState is PlayerChargeWhip))

@@ -38,7 +38,7 @@ namespace SteelAssaultCs.Engine.Objects
 
             // With no floor under it, the player falls without the jumping flag, which gives ledge
             // coyote frames through counter.
-            if ((bool)flags.floorCollision == false)
+            if (flags.floorCollision == false)
             {
                 return new PlayerAirState();
             }

@@ -214,8 +214,7 @@ namespace SteelAssaultCs.Engine.Systems
                     
                     bool hurtPlayer = false;
 
-                    BoundingBox box = new BoundingBox(p.get<DamageBox>());
-                    Rectangle r = box + p.pos;
+                    Rectangle r = p.get<DamageBox>() + p.pos;
 
                     Rectangle attackRectangle = obj.GetAttackBox() + obj.pos;
                     if (!obj.has<RotatedCollisionFlag>())
@@ -360,7 +359,7 @@ namespace SteelAssaultCs.Engine.Systems
 
             if (p.attackBox.active)
             {
-                Rectangle rect = (BoundingBox) p.attackBox + p.pos;
+                Rectangle rect = p.attackBox + p.pos;
                 // The render offset is added so the hitbox follows the drawn sprite rather than
                 // the logical position.
                 if (p.has<Sprite>() && p.get<Sprite>().renderOffset != null)

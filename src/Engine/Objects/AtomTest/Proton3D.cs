@@ -18,10 +18,7 @@ namespace SteelAssaultCs.Engine.Objects.AtomTest
                 height = 64,
                 sheetWidth = 3,
             });
-            this.add(new RenderPipeline(new RenderNode[0])
-            {
-                new SpriteRenderNode(),
-            });
+            this.add(new RenderPipeline(new SpriteRenderNode()));
 
             Trail3D trail = ObjectFactory.Create<Trail3D>();
             trail.parent = this;

@@ -152,8 +152,7 @@ namespace SteelAssaultCs.Engine.Objects.Enemies {
 
       public override State<RunnerBot> update(RunnerBot obj) {
         if (!enabled) {
-          var camera = GameManager.Camera;
-          if (camera.onscreen(obj, 32)) {
+          if (GameManager.Camera.onscreen(obj, 32)) {
             enabled = true;
             obj.anim.change("jump");
 

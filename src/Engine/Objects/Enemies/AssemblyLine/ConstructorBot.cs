@@ -235,7 +235,7 @@ namespace SteelAssaultCs.Engine.Objects.Enemies.AssemblyLine
 					{
 						Position clawPos = obj.pos + obj.getClawOffset();
 						Position dustPos = clawPos + new Position(Game.RNG.Next(-8, 8), Game.RNG.Next(-8, 8));
-						DustEffect dust = ObjectFactory.Create<DustEffect>(dustPos);
+						ObjectFactory.Create<DustEffect>(dustPos);
 					}
 				}
 

@@ -71,7 +71,7 @@ namespace SteelAssaultCs.Engine.Objects.Minibosses.MastodonRiver
             head.baseObj = this;
 
             // Frames needed to move submergeAmount at verticalSubmergeSpeed: 60 / 0.5 = 120.
-            submergeTime = (int)((double)(submergeAmount / verticalSubmergeSpeed));
+            submergeTime = (int)(submergeAmount / verticalSubmergeSpeed);
         }
 
         public override void update()
@@ -114,10 +114,10 @@ namespace SteelAssaultCs.Engine.Objects.Minibosses.MastodonRiver
         {
             WaterEffect w = ObjectFactory.Objs.First<WaterEffect>();
 
-            SplashEffect splash1 = ObjectFactory.Create<SplashEffect>(new Position(pos.x + 10, w.waterLine));
-            SplashEffect splash2 = ObjectFactory.Create<SplashEffect>(new Position(pos.x + 10 + 24, w.waterLine));
-            SplashEffect splash3 = ObjectFactory.Create<SplashEffect>(new Position(pos.x + 10 + 48, w.waterLine));
-            SplashEffect splash4 = ObjectFactory.Create<SplashEffect>(new Position(pos.x + 10 + 72, w.waterLine));
+            ObjectFactory.Create<SplashEffect>(new Position(pos.x + 10, w.waterLine));
+            ObjectFactory.Create<SplashEffect>(new Position(pos.x + 10 + 24, w.waterLine));
+            ObjectFactory.Create<SplashEffect>(new Position(pos.x + 10 + 48, w.waterLine));
+            ObjectFactory.Create<SplashEffect>(new Position(pos.x + 10 + 72, w.waterLine));
 
             AudioManager.PlaySound(SoundID.Splash);
         }
@@ -258,7 +258,7 @@ namespace SteelAssaultCs.Engine.Objects.Minibosses.MastodonRiver
                 if (ctr % 10 == 0)
                 {
                     Position ePos = ObjectUtil.GetCenter(obj) + new Position(Game.RNG.Next(-32, 32), Game.RNG.Next(-16, 16));
-                    Explosion explosion = ObjectFactory.Create<Explosion>(ePos);
+                    ObjectFactory.Create<Explosion>(ePos);
                 }
 
                 if (ctr % 15 == 0)
@@ -285,8 +285,6 @@ namespace SteelAssaultCs.Engine.Objects.Minibosses.MastodonRiver
 
             public override State<MRBase> update(MRBase obj)
             {
-                double sinOffset = Math.Cos(GameManager.UniversalCounter / 10.0) * 2;
-
                 obj.vel.vspeed = obj.verticalSubmergeSpeed;
 
 
@@ -315,8 +313,6 @@ namespace SteelAssaultCs.Engine.Objects.Minibosses.MastodonRiver
             }
             public override State<MRBase> update(MRBase obj)
             {
-                double sinOffset = Math.Cos(GameManager.UniversalCounter / 10.0) * 2;
-
                 obj.vel.vspeed = -obj.verticalSubmergeSpeed;
 
 

@@ -381,7 +381,7 @@ namespace SteelAssaultCs.Engine.Objects.Minibosses.MechaAgni
                 foreach (FlameBall fb in fireballs)
                 {
                     fb.add(new DeleteFlag());
-                    DustEffect d = ObjectFactory.Create<DustEffect>(ObjectUtil.GetCenter(fb));
+                    ObjectFactory.Create<DustEffect>(ObjectUtil.GetCenter(fb));
                 }
 
                 LightningSystem.manualDisable = true;
@@ -441,8 +441,7 @@ namespace SteelAssaultCs.Engine.Objects.Minibosses.MechaAgni
                     {
                         // First throws if no MechaAgniEvent exists, so this object relies on one
                         // being present.
-                        MechaAgniEvent model = ObjectFactory.Objs.First<MechaAgniEvent>();
-                        model.flameWall();
+                        ObjectFactory.Objs.First<MechaAgniEvent>().flameWall();
                     }
 
                     for (int i = 0; i < numLoops; i++)
