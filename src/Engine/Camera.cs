@@ -15,7 +15,7 @@ namespace SteelAssaultCs.Engine
         [Component]
         public readonly         Target              target = new Target() {speed = Camera.CAMERA_DEFAULT_SPD};
 
-        public                  Rectangle           view = new Rectangle(0, 0, 320, 240);
+        public                  Rectangle           view = new Rectangle(0, 0, Consts.VIEW_WIDTH, Consts.VIEW_HEIGHT);
         public                  Rectangle           boundingArea = new Rectangle(0, 0, 20000, 20000);
 
         public                  Position            screenshakeOffset = new Position(0, 0);
@@ -107,14 +107,14 @@ namespace SteelAssaultCs.Engine
                     // Right/bottom clamps run after left/top ones, so when the bounding area is
                     // narrower than 320 (or shorter than 240) the right/bottom edge wins and the
                     // view can start left of or above the area.
-                    if(target.x + 320 > boundingArea.x + boundingArea.width)
+                    if(target.x + Consts.VIEW_WIDTH > boundingArea.x + boundingArea.width)
                     {
-                        target.x = boundingArea.x + boundingArea.width - 320;
+                        target.x = boundingArea.x + boundingArea.width - Consts.VIEW_WIDTH;
                     }
 
-                    if(target.y + 240 > boundingArea.y + boundingArea.height)
+                    if(target.y + Consts.VIEW_HEIGHT > boundingArea.y + boundingArea.height)
                     {
-                        target.y = boundingArea.y + boundingArea.height - 240;
+                        target.y = boundingArea.y + boundingArea.height - Consts.VIEW_HEIGHT;
                     }
 
                     if(GameManager.Level != null)
@@ -125,14 +125,14 @@ namespace SteelAssaultCs.Engine
                         // The level clamp runs last and has only right/bottom edges, so it
                         // overrides the bounding area there. A level narrower than 320 gives a
                         // negative x, e.g. width 300 gives -20.
-                        if(target.x + 320 > w)
+                        if(target.x + Consts.VIEW_WIDTH > w)
                         {
-                            target.x = w - 320;
+                            target.x = w - Consts.VIEW_WIDTH;
                         }
 
-                        if(target.y + 240 > h)
+                        if(target.y + Consts.VIEW_HEIGHT > h)
                         {
-                            target.y = h - 240;
+                            target.y = h - Consts.VIEW_HEIGHT;
                         }
                     }
                 });
@@ -275,7 +275,7 @@ namespace SteelAssaultCs.Engine
         public void lockInPlace()
         {
             boundingAreaStack.Push(new Rectangle(boundingArea));
-            boundingArea = new Rectangle(x, y, 320, 240);
+            boundingArea = new Rectangle(x, y, Consts.VIEW_WIDTH, Consts.VIEW_HEIGHT);
         }
 
         /// <summary>
@@ -316,9 +316,9 @@ namespace SteelAssaultCs.Engine
             {
                 Rectangle box = bb + obj.pos;
 
-                if(box.left - wiggleRoom > view.x + 320) return false;
+                if(box.left - wiggleRoom > view.x + Consts.VIEW_WIDTH) return false;
                 if(box.right + wiggleRoom < view.x) return false;
-                if(box.top - wiggleRoom > view.y + 240) return false;
+                if(box.top - wiggleRoom > view.y + Consts.VIEW_HEIGHT) return false;
                 if(box.bottom + wiggleRoom < view.y) return false;
 
                 return true;
@@ -331,9 +331,9 @@ namespace SteelAssaultCs.Engine
         public bool onscreen(Position p, int wiggleRoom = 0)
         {
             if(p.x + wiggleRoom < view.x) return false;
-            if(p.x - wiggleRoom > view.x + 320) return false;
+            if(p.x - wiggleRoom > view.x + Consts.VIEW_WIDTH) return false;
             if(p.y + wiggleRoom < view.y) return false;
-            if(p.y - wiggleRoom > view.y + 240) return false;
+            if(p.y - wiggleRoom > view.y + Consts.VIEW_HEIGHT) return false;
             
             return true;
         }

@@ -127,7 +127,7 @@ namespace SteelAssaultCs.Engine.Objects
 
         public void executeDoubleJump(Player obj)
         {
-            obj.vel.vspeed = -4;
+            obj.vel.vspeed = -P_DBJUMPHEIGHT;
             doubleJump = true;
             variableJump = false;
 

@@ -40,8 +40,8 @@ namespace SteelAssaultCs.UserData.LevelDataModel
 
         public int pixelWidth = Consts.VIEW_WIDTH;
         public int pixelHeight = Consts.VIEW_HEIGHT;
-        public RgbColor color_planeA = new RgbColor(255, 255, 255);
-        public RgbColor color_planeB = new RgbColor(255, 255, 255);
+        public RgbColor color_planeA = RgbColor.WHITE;
+        public RgbColor color_planeB = RgbColor.WHITE;
         public readonly Dictionary<string, int> layerDepths = new Dictionary<string, int>();
         public readonly List<TileLayer> layers = new List<TileLayer>();
         public readonly List<Collideable> solidity = new List<Collideable>();

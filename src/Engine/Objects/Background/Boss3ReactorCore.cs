@@ -14,7 +14,7 @@ namespace SteelAssaultCs.Engine.Objects.Background {
     class Boss3ReactorCore : GameObject {
         [GameObject.Component]
         public Renderable renderInfo = new Renderable {
-            depth = 30000 + 20,
+            depth = Consts.FG_DEPTH + 20,
         };
 
         public int frm =>

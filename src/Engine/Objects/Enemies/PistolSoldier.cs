@@ -38,7 +38,7 @@ namespace SteelAssaultCs.Engine.Objects.Enemies {
     /// </summary>
     public override void init_delayed() {
       add<Renderable>(new Renderable() {
-        depth = 300,
+        depth = Consts.ENEMY_DEPTH,
       });
 
       add<Sprite>(new Sprite() {

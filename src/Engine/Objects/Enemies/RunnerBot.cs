@@ -53,7 +53,7 @@ namespace SteelAssaultCs.Engine.Objects.Enemies {
       pos.Copy(pos - get<CollisionBox>().pos);
 
       add<Renderable>(new Renderable() {
-        depth = 300,
+        depth = Consts.ENEMY_DEPTH,
       });
 
       add<Sprite>(new Sprite() {

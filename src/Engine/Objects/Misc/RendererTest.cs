@@ -35,7 +35,7 @@ namespace SteelAssaultCs.Engine.Objects.Misc
       ret.Add(new RectangleDrawCall()
       {
         color = new RgbColor(0, 0, 48), depth = 50, filled = true,
-        rect = new Rectangle(0, 0, 320, 240)
+        rect = new Rectangle(0, 0, Consts.VIEW_WIDTH, Consts.VIEW_HEIGHT)
       });
 
       // Draw red circle, rotated.

@@ -181,16 +181,16 @@ namespace SteelAssaultCs.Engine.Objects.Misc {
 				// from 320 to 100, leaving a 4 px gap on each side of the point.
 				var leftLine = (int) (lineAmt * (taroClosePos.x - 4));
 				var leftYLine = new LineDrawCall() {
-					line = new Line(leftLine, 0, leftLine, 240),
+					line = new Line(leftLine, 0, leftLine, Consts.VIEW_HEIGHT),
 					color = yellow,
 					depth = 40010,
 					blendMode = GfxBlendMode.ADD
 				};
 				ret.Add(leftYLine);
 
-				var rightLine = 320 - (int) (lineAmt * (320 - (taroClosePos.x + 4)));
+				var rightLine = Consts.VIEW_WIDTH - (int) (lineAmt * (Consts.VIEW_WIDTH - (taroClosePos.x + 4)));
 				var rightYLine = new LineDrawCall() {
-					line = new Line(rightLine, 0, rightLine, 240),
+					line = new Line(rightLine, 0, rightLine, Consts.VIEW_HEIGHT),
 					color = yellow,
 					depth = 40010,
 					blendMode = GfxBlendMode.ADD
@@ -200,16 +200,16 @@ namespace SteelAssaultCs.Engine.Objects.Misc {
 				// The horizontal lines stop 3 px above and 3 px below the point's row (taroY+52).
 				var topLine = (int) (lineAmt * (taroClosePos.y - 3));
 				var topYLine = new LineDrawCall() {
-					line = new Line(0, topLine, 320, topLine),
+					line = new Line(0, topLine, Consts.VIEW_WIDTH, topLine),
 					color = yellow,
 					depth = 40010,
 					blendMode = GfxBlendMode.ADD
 				};
 				ret.Add(topYLine);
 
-				var botLine = 240 - (int) (lineAmt * (240 - (taroClosePos.y + 3)));
+				var botLine = Consts.VIEW_HEIGHT - (int) (lineAmt * (Consts.VIEW_HEIGHT - (taroClosePos.y + 3)));
 				var botYLine = new LineDrawCall() {
-					line = new Line(0, botLine, 320, botLine),
+					line = new Line(0, botLine, Consts.VIEW_WIDTH, botLine),
 					color = yellow,
 					depth = 40010,
 					blendMode = GfxBlendMode.ADD

@@ -26,7 +26,7 @@ namespace SteelAssaultCs.Engine.Objects.Bosses.BalthazarKline {
 
         public override void init() {
             add(new Renderable {
-                depth = 150,
+                depth = Consts.BULLET_DEPTH,
             });
 
             add(new Sprite {

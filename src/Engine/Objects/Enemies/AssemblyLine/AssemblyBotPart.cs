@@ -275,7 +275,7 @@ namespace SteelAssaultCs.Engine.Objects.Enemies.AssemblyLine
         {
             add<Renderable>(new Renderable()
             {
-                depth = 300,
+                depth = Consts.ENEMY_DEPTH,
             });
 
             add<Sprite>(new Sprite()

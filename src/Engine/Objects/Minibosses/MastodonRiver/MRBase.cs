@@ -43,7 +43,7 @@ namespace SteelAssaultCs.Engine.Objects.Minibosses.MastodonRiver
 
         public override void init_delayed()
         {
-            add(new Renderable { depth = 300 });
+            add(new Renderable { depth = Consts.ENEMY_DEPTH });
             add(new Sprite
             {
                 spritesheets =
